@@ -28,10 +28,10 @@ namespace UserAuthority.Common
 
         public static System.Windows.Controls.Menu mRootWPF
         {
-            get { return _mRootWPF; }
+            get { return (System.Windows.Controls.Menu)_mRootWPF; }
             set { _mRootWPF = value; }
         }
-        private static System.Windows.Controls.Menu _mRootWPF = null;
+        private static object _mRootWPF = null;
 
         //菜单表
         public static string xmlFilePathMenu = System.AppDomain.CurrentDomain.BaseDirectory + "\\XML\\Menu.xml";

@@ -3,7 +3,6 @@ using System.Linq;
 using UserAuthority.Common;
 using System.Data;
 using System.Windows.Controls;
-using Common;
 
 namespace UserAuthority.DAL
 {

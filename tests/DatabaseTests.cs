@@ -1,0 +1,27 @@
+using System.Data;
+using System.IO;
+using System.Linq;
+using UserAuthority.BLL;
+using UserAuthority.Common;
+using Xunit;
+
+namespace UserAuthority.Tests
+{
+    [Collection("db")]
+    public class DatabaseTests
+    {
+        [Fact]
+        public void FirstStartCreatesTablesSeedsAccountsAndWritesXml()
+        {
+            DataTable users = new B_User().GetUser();
+
+            Assert.Equal(new[] { "LanteBex", "level-1", "level-2", "level-3" }, users.Rows.Cast<DataRow>().Select(r => (string)r["UserName"]).OrderBy(n => n).ToArray());
+            Assert.Equal(typeof(bool), users.Columns["IsValid"].DataType);
+            Assert.True((bool)users.Rows[0]["IsValid"]);
+            DataTable roles = new B_User().GetUserGroup();
+            Assert.Equal(new[] { "default", "level-1", "level-2", "level-3", "sa" }, roles.Rows.Cast<DataRow>().Select(r => (string)r["UserGroupNo"]).OrderBy(n => n).ToArray());
+            Assert.True(File.Exists(Mtd.xmlFilePathMenu) && File.Exists(Mtd.xmlFilePathAuthority) && File.Exists(Mtd.xmlFilePathMenuAuth));
+            Assert.Contains(new B_Auth().GetRoleAuthMenuByRole("level-1").Rows.Cast<DataRow>(), r => (string)r["MenuNo"] == "M007");
+        }
+    }
+}
