@@ -213,7 +213,7 @@ SELECT [FormName]
                 if (File.Exists(pFilePath))
                 {
                     XmlDocument xmlDoc = new XmlDocument();
-                    xmlDoc.Load(pFilePath);
+                    xmlDoc.LoadXml(File.ReadAllText(pFilePath));
 
                     if (xmlDoc != null)
                     {
@@ -261,7 +261,7 @@ SELECT [FormName]
                 if (File.Exists(pFilePath))
                 {
                     XmlDocument xmlDoc = new XmlDocument();
-                    xmlDoc.Load(pFilePath);
+                    xmlDoc.LoadXml(File.ReadAllText(pFilePath));
 
                     if (xmlDoc != null)
                     {
@@ -362,7 +362,7 @@ SELECT [FormName]
                 if (File.Exists(pFilePath))
                 {
                     XmlDocument xmlDoc = new XmlDocument();
-                    xmlDoc.Load(pFilePath);
+                    xmlDoc.LoadXml(File.ReadAllText(pFilePath));
 
                     if (xmlDoc != null)
                     {

@@ -5,6 +5,7 @@ using System.Linq;
 using System.Net.Sockets;
 using System.Threading;
 using System.Windows.Forms;
+using UserAuthority.Common;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -21,7 +22,7 @@ namespace UserAuthority.Tests
         {
             string root = AppDomain.CurrentDomain.BaseDirectory;
             while (!File.Exists(Path.Combine(root, "UserAuthority.sln"))) { root = Path.GetDirectoryName(root.TrimEnd('/')); }
-            foreach (string f in Directory.GetFiles(AppDomain.CurrentDomain.BaseDirectory).Where(f => f.Contains("\\"))) { File.Delete(f); }
+            foreach (string f in new[] { Mtd.xmlFilePathMenu, Mtd.xmlFilePathAuthority, Mtd.xmlFilePathMenuAuth, Mtd.filePathWordBank, Mtd.filePathMapping }) { File.Delete(f); }
             string db = Path.Combine(Path.GetTempPath(), "userauthority-tests-" + Guid.NewGuid().ToString("N") + ".db");
             string dll = Path.Combine(root, "stubs/SqlServer/bin/Debug/net10.0/SqlServer.dll");
             server = Process.Start(new ProcessStartInfo("dotnet", string.Format("\"{0}\" {1} \"{2}\" \"{3}\"", dll, Port, db, Path.Combine(root, "sql/LanguageDB.sql"))) { UseShellExecute = false });
@@ -36,6 +37,22 @@ namespace UserAuthority.Tests
         public void Dispose()
         {
             if (!server.HasExited) { server.Kill(); }
+        }
+
+        /// <summary>Shows the dialog, runs act once it is shown, then closes it if act left it open; returns the message boxes' texts.</summary>
+        public static System.Collections.Generic.List<string> Use(Form form, Action<Form> act)
+        {
+            form.Shown += (s, e) =>
+            {
+                act(form);
+                if (form.DialogResult == DialogResult.None) { form.Close(); }
+            };
+            return CloseMessageBoxes(() => form.ShowDialog());
+        }
+
+        public static T Find<T>(Form form, string name) where T : Control
+        {
+            return (T)form.Controls.Find(name, true)[0];
         }
 
         /// <summary>Shows a modal dialog and answers the message boxes it opens, one each in turn; returns their texts.</summary>

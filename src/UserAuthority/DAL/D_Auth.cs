@@ -169,6 +169,7 @@ insert into [t_SYS_UserGroupAuthority] (
                 bool retVal = db.ExecuteSqlTran_1(sqlList);
                 if (retVal)
                 {
+                    UserAuthority.Common.Mtd.IsAppStarted = false;
                     D_Common dcom = new D_Common();
                 }
                 return retVal;
@@ -203,7 +204,7 @@ insert into [t_SYS_UserGroupAuthority] (
 
                 if (UserAuthority.Common.Mtd.dtMenuAuth != null)
                 {
-                    DataRow[] drAuths = UserAuthority.Common.Mtd.dtMenuAuth.Select("AllRoleDefaultHave = 1");
+                    DataRow[] drAuths = UserAuthority.Common.Mtd.dtMenuAuth.Select("AllRoleDefaultHave = '1'");
                     if (drAuths != null && drAuths.Length > 0)
                     {
                         foreach (DataRow drRole in dt_userGroup.Rows)

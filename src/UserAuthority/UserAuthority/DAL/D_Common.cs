@@ -1228,7 +1228,7 @@ insert into [t_SYS_UserGroupAuthority] (
                 if (File.Exists(pFilePath))
                 {
                     XmlDocument xmlDoc = new XmlDocument();
-                    xmlDoc.Load(pFilePath);
+                    xmlDoc.LoadXml(File.ReadAllText(pFilePath));
                     if (xmlDoc != null)
                     {
                         int flg = 0;
@@ -1283,6 +1283,7 @@ insert into [t_SYS_UserGroupAuthority] (
                 pDtMenu.Columns.Add("IsDefaultEnable");
                 pDtMenu.Columns.Add("IsValid");
                 pDtMenu.Columns.Add("Type");
+                pDtMenu.Columns.Add("WordCode");
 
                 // 添加一级节点
                 pDtMenu.Rows.Add(new object[] { "M001", "0", "基本资料", "M01", 1, 1, 1, 1 });
@@ -1376,14 +1377,15 @@ insert into [t_SYS_UserGroupAuthority] (
                 pDtMenuAuth.Columns.Add("AuthNo");
                 pDtMenuAuth.Columns.Add("AuthType");
                 pDtMenuAuth.Columns.Add("ParentAuthNo");
+                pDtMenuAuth.Columns.Add("AllRoleDefaultHave");
 
-                pDtMenuAuth.Rows.Add(new object[] { "M043", "A", "0", "0" });
-                pDtMenuAuth.Rows.Add(new object[] { "M043", "D", "0", "A" });
-                pDtMenuAuth.Rows.Add(new object[] { "M043", "M", "0", "D" });
+                pDtMenuAuth.Rows.Add(new object[] { "M043", "A", "0", "0", "1" });
+                pDtMenuAuth.Rows.Add(new object[] { "M043", "D", "0", "A", "1" });
+                pDtMenuAuth.Rows.Add(new object[] { "M043", "M", "0", "D", "1" });
 
-                pDtMenuAuth.Rows.Add(new object[] { "M007", "A", "0", "0" });
-                pDtMenuAuth.Rows.Add(new object[] { "M007", "D", "0", "A" });
-                pDtMenuAuth.Rows.Add(new object[] { "M007", "M", "0", "D" });
+                pDtMenuAuth.Rows.Add(new object[] { "M007", "A", "0", "0", "1" });
+                pDtMenuAuth.Rows.Add(new object[] { "M007", "D", "0", "A", "1" });
+                pDtMenuAuth.Rows.Add(new object[] { "M007", "M", "0", "D", "1" });
             }
             catch
             {

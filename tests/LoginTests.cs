@@ -1,0 +1,57 @@
+using System.Windows.Forms;
+using UserAuthority.Common;
+using UserAuthority.FormsStyle2;
+using Xunit;
+using static UserAuthority.Tests.StandIn;
+
+namespace UserAuthority.Tests
+{
+    [Collection("db")]
+    public class LoginTests
+    {
+        static System.Collections.Generic.List<string> LogIn(frm_LoginComboBox frm, string name, string password)
+        {
+            Mtd.UserName = string.Empty;
+            return Use(frm, f =>
+            {
+                Find<ComboBox>(f, "cbUserName").Text = name;
+                Find<TextBox>(f, "txtPassword").Text = password;
+                Find<CheckBox>(f, "chkRememberUser").Checked = true;
+                Find<CheckBox>(f, "chkRememberPassword").Checked = false;
+                Find<Button>(f, "btnOK").PerformClick();
+            });
+        }
+
+        [Fact]
+        public void SeededUserLogsInAndHisNameIsRemembered()
+        {
+            var frm = new frm_LoginComboBox();
+            Assert.Empty(LogIn(frm, "level-1", "1234"));
+
+            Assert.Equal(DialogResult.OK, frm.DialogResult);
+            Assert.Equal("level-1", Mtd.UserName);
+            Assert.Equal("level-1", Mtd.UserGroupNo);
+            string remembered = null;
+            bool passwordBoxTicked = true;
+            Use(new frm_LoginComboBox(), f =>
+            {
+                remembered = Find<ComboBox>(f, "cbUserName").Text;
+                passwordBoxTicked = Find<CheckBox>(f, "chkRememberPassword").Checked;
+            });
+            Assert.Equal("level-1", remembered);
+            Assert.False(passwordBoxTicked);
+        }
+
+        [Fact]
+        public void WrongPasswordAndUnknownUserAreRefused()
+        {
+            var frm = new frm_LoginComboBox();
+            Assert.Equal(new[] { "无效密码！" }, LogIn(frm, "level-1", "wrong"));
+            Assert.Equal(string.Empty, Mtd.UserName);
+            Assert.NotEqual(DialogResult.OK, frm.DialogResult);
+
+            Assert.Equal(new[] { "用户名不存在！" }, LogIn(new frm_LoginComboBox(), "nobody", "1234"));
+            Assert.Equal(string.Empty, Mtd.UserName);
+        }
+    }
+}
