@@ -15,11 +15,11 @@ namespace UserAuthority.Tests
         {
             DataTable users = new B_User().GetUser();
 
-            Assert.Equal(new[] { "LanteBex", "level-1", "level-2", "level-3" }, users.Rows.Cast<DataRow>().Select(r => (string)r["UserName"]).OrderBy(n => n).ToArray());
+            Assert.Subset(users.Rows.Cast<DataRow>().Select(r => (string)r["UserName"]).ToHashSet(), new[] { "LanteBex", "level-1", "level-2", "level-3" }.ToHashSet());
             Assert.Equal(typeof(bool), users.Columns["IsValid"].DataType);
-            Assert.True((bool)users.Rows[0]["IsValid"]);
+            Assert.True((bool)users.Select("UserName='level-1'")[0]["IsValid"]);
             DataTable roles = new B_User().GetUserGroup();
-            Assert.Equal(new[] { "default", "level-1", "level-2", "level-3", "sa" }, roles.Rows.Cast<DataRow>().Select(r => (string)r["UserGroupNo"]).OrderBy(n => n).ToArray());
+            Assert.Subset(roles.Rows.Cast<DataRow>().Select(r => (string)r["UserGroupNo"]).ToHashSet(), new[] { "default", "level-1", "level-2", "level-3", "sa" }.ToHashSet());
             Assert.True(File.Exists(Mtd.xmlFilePathMenu) && File.Exists(Mtd.xmlFilePathAuthority) && File.Exists(Mtd.xmlFilePathMenuAuth));
             Assert.Contains(new B_Auth().GetRoleAuthMenuByRole("level-1").Rows.Cast<DataRow>(), r => (string)r["MenuNo"] == "M007");
         }

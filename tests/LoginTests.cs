@@ -9,19 +9,6 @@ namespace UserAuthority.Tests
     [Collection("db")]
     public class LoginTests
     {
-        static System.Collections.Generic.List<string> LogIn(frm_LoginComboBox frm, string name, string password)
-        {
-            Mtd.UserName = string.Empty;
-            return Use(frm, f =>
-            {
-                Find<ComboBox>(f, "cbUserName").Text = name;
-                Find<TextBox>(f, "txtPassword").Text = password;
-                Find<CheckBox>(f, "chkRememberUser").Checked = true;
-                Find<CheckBox>(f, "chkRememberPassword").Checked = false;
-                Find<Button>(f, "btnOK").PerformClick();
-            });
-        }
-
         [Fact]
         public void SeededUserLogsInAndHisNameIsRemembered()
         {

@@ -50,6 +50,20 @@ namespace UserAuthority.Tests
             return CloseMessageBoxes(() => form.ShowDialog());
         }
 
+        /// <summary>Logs in through the login dialog, remembering the name only.</summary>
+        public static System.Collections.Generic.List<string> LogIn(UserAuthority.FormsStyle2.frm_LoginComboBox frm, string name, string password)
+        {
+            Mtd.UserName = string.Empty;
+            return Use(frm, f =>
+            {
+                Find<ComboBox>(f, "cbUserName").Text = name;
+                Find<TextBox>(f, "txtPassword").Text = password;
+                Find<CheckBox>(f, "chkRememberUser").Checked = true;
+                Find<CheckBox>(f, "chkRememberPassword").Checked = false;
+                Find<Button>(f, "btnOK").PerformClick();
+            });
+        }
+
         public static T Find<T>(Form form, string name) where T : Control
         {
             return (T)form.Controls.Find(name, true)[0];

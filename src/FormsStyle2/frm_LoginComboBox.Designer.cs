@@ -41,21 +41,21 @@ namespace UserAuthority.FormsStyle2
             // 
             // lblUserName
             // 
-            this.lblUserName.Location = new System.Drawing.Point(13, 29);
+            this.lblUserName.AutoSize = true;
+            this.lblUserName.Location = new System.Drawing.Point(40, 29);
             this.lblUserName.Name = "lblUserName";
-            this.lblUserName.Size = new System.Drawing.Size(90, 12);
+            this.lblUserName.Size = new System.Drawing.Size(53, 12);
             this.lblUserName.TabIndex = 0;
             this.lblUserName.Text = "用户账号";
-            this.lblUserName.TextAlign = System.Drawing.ContentAlignment.TopRight;
             // 
             // lblPassword
             // 
-            this.lblPassword.Location = new System.Drawing.Point(13, 61);
+            this.lblPassword.AutoSize = true;
+            this.lblPassword.Location = new System.Drawing.Point(40, 61);
             this.lblPassword.Name = "lblPassword";
-            this.lblPassword.Size = new System.Drawing.Size(90, 12);
+            this.lblPassword.Size = new System.Drawing.Size(53, 12);
             this.lblPassword.TabIndex = 1;
             this.lblPassword.Text = "密码";
-            this.lblPassword.TextAlign = System.Drawing.ContentAlignment.TopRight;
             // 
             // cbUserName
             // 
