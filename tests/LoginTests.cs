@@ -1,3 +1,5 @@
+using System.Data;
+using System.Linq;
 using System.Windows.Forms;
 using UserAuthority.Common;
 using UserAuthority.FormsStyle2;
@@ -20,13 +22,18 @@ namespace UserAuthority.Tests
             Assert.Equal("level-1", Mtd.UserGroupNo);
             string remembered = null;
             bool passwordBoxTicked = true;
+            string[] listed = null;
             Use(new frm_LoginComboBox(), f =>
             {
-                remembered = Find<ComboBox>(f, "cbUserName").Text;
+                var names = Find<ComboBox>(f, "cbUserName");
+                remembered = names.Text;
+                listed = names.Items.Cast<DataRowView>().Select(r => (string)r["UserName"]).ToArray();
                 passwordBoxTicked = Find<CheckBox>(f, "chkRememberPassword").Checked;
             });
             Assert.Equal("level-1", remembered);
             Assert.False(passwordBoxTicked);
+            Assert.Contains("level-2", listed);
+            Assert.DoesNotContain("LanteBex", listed);
         }
 
         [Fact]

@@ -17,13 +17,14 @@ namespace UserAuthority.Tests
     {
         public const int Port = 14331;
         Process server;
+        string db;
 
         public StandIn()
         {
             string root = AppDomain.CurrentDomain.BaseDirectory;
             while (!File.Exists(Path.Combine(root, "UserAuthority.sln"))) { root = Path.GetDirectoryName(root.TrimEnd('/')); }
             foreach (string f in new[] { Mtd.xmlFilePathMenu, Mtd.xmlFilePathAuthority, Mtd.xmlFilePathMenuAuth, Mtd.filePathWordBank, Mtd.filePathMapping }) { File.Delete(f); }
-            string db = Path.Combine(Path.GetTempPath(), "userauthority-tests-" + Guid.NewGuid().ToString("N") + ".db");
+            db = Path.Combine(Path.GetTempPath(), "userauthority-tests-" + Guid.NewGuid().ToString("N") + ".db");
             string dll = Path.Combine(root, "stubs/SqlServer/bin/Debug/net10.0/SqlServer.dll");
             server = Process.Start(new ProcessStartInfo("dotnet", string.Format("\"{0}\" {1} \"{2}\" \"{3}\"", dll, Port, db, Path.Combine(root, "sql/LanguageDB.sql"))) { UseShellExecute = false });
             for (int i = 0; i < 300; i++)
@@ -36,7 +37,8 @@ namespace UserAuthority.Tests
 
         public void Dispose()
         {
-            if (!server.HasExited) { server.Kill(); }
+            if (!server.HasExited) { server.Kill(); server.WaitForExit(); }
+            File.Delete(db);
         }
 
         /// <summary>Shows the dialog, runs act once it is shown, then closes it if act left it open; returns the message boxes' texts.</summary>
