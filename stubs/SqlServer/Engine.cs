@@ -62,8 +62,8 @@ CREATE VIEW IF NOT EXISTS syscolumns AS
             using (var cmd = new SqliteCommand(sql, db)) { return cmd.ExecuteNonQuery(); }
         }
 
-        public void Begin() { lock (Gate) { if (TransactionOwner == null) NonQuery("BEGIN"); } }
-        public void Commit() { lock (Gate) { if (db.State == System.Data.ConnectionState.Open && !AutoCommit()) NonQuery("COMMIT"); TransactionOwner = null; } }
+        public void Begin() { lock (Gate) { if (AutoCommit()) NonQuery("BEGIN"); } }
+        public void Commit() { lock (Gate) { if (!AutoCommit()) NonQuery("COMMIT"); TransactionOwner = null; } }
         public void Rollback() { lock (Gate) { if (!AutoCommit()) NonQuery("ROLLBACK"); TransactionOwner = null; } }
         bool AutoCommit() { return SQLitePCL.raw.sqlite3_get_autocommit(db.Handle) != 0; }
 
