@@ -25,10 +25,6 @@ namespace UserAuthority.Tests
             return null;
         }
 
-        static string[] Menus(string role)
-        {
-            return new B_Auth().GetRoleAuthMenuByRole(role).Rows.Cast<DataRow>().Select(r => (string)r["MenuNo"]).ToArray();
-        }
 
         [Fact]
         public void SuperuserGrantsAndTakesMenusAndRightsOfARole()

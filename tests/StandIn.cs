@@ -66,6 +66,12 @@ namespace UserAuthority.Tests
             });
         }
 
+        /// <summary>The menus a role holds, in order.</summary>
+        public static string[] Menus(string role)
+        {
+            return new UserAuthority.BLL.B_Auth().GetRoleAuthMenuByRole(role).Rows.Cast<System.Data.DataRow>().Select(r => (string)r["MenuNo"]).OrderBy(m => m).ToArray();
+        }
+
         public static T Find<T>(Form form, string name) where T : Control
         {
             return (T)form.Controls.Find(name, true)[0];

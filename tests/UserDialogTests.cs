@@ -72,10 +72,6 @@ namespace UserAuthority.Tests
             });
         }
 
-        static string[] Menus(string role)
-        {
-            return new B_Auth().GetRoleAuthMenuByRole(role).Rows.Cast<DataRow>().Select(r => (string)r["MenuNo"]).OrderBy(m => m).ToArray();
-        }
 
         [Fact]
         public void NewRoleGetsTheDefaultRolesRightsAndTheCurrentRoleManagesIt()
