@@ -25,7 +25,6 @@ namespace UserAuthority.Tests
             return null;
         }
 
-
         [Fact]
         public void SuperuserGrantsAndTakesMenusAndRightsOfARole()
         {

@@ -72,7 +72,6 @@ namespace UserAuthority.Tests
             });
         }
 
-
         [Fact]
         public void NewRoleGetsTheDefaultRolesRightsAndTheCurrentRoleManagesIt()
         {
