@@ -100,6 +100,27 @@ namespace UserAuthority.Tests
         }
 
         [Fact]
+        public void AddedMenuAndItsRightAreFoundInTheCatalogue()
+        {
+            var menus = new B_Menu();
+            string no = menus.GetMenuName();
+            menus.AddMenus(new MenuModel { MenuName = no, FatherID = "M036", MenuText = "catalogue-menu", SortNo = "M3602", MenuType = "1" });
+            menus.AddMenus(new MenuModel { MenuName = menus.GetMenuName(), FatherID = "M036", MenuText = "hidden-menu", SortNo = "M3603", MenuType = "3" });
+            menus.UpdateMenuAuth(no, "A", "0");
+            users.AddUser(new UserModel { UserName = "catalogue-user", Password = Mtd.md5("a"), IsValid = 1 });
+            users.AddUserGroupMapping("catalogue-user", "level-2");
+            new B_Management().UpdateGroupAuth("level-2", no, "A", 1, "0");
+            Mtd.UserName = "catalogue-user";
+
+            DataTable tree = menus.GetTreeMenu();
+            Assert.Equal(new object[] { no, "M036", "catalogue-menu", "M3602", "1", "1", "1", "1" }, tree.Select("MenuNo='" + no + "'")[0].ItemArray.Take(8));
+            Assert.Empty(tree.Select("MenuText='hidden-menu'"));
+            Assert.Equal(new object[] { "A", "新增", "0" }, Assert.Single(menus.GetFormAuth(no).Rows.Cast<DataRow>()).ItemArray);
+            Assert.Equal(new object[] { "A", "新增", "0" }, Assert.Single(new B_Management().GetAuthNotMenu(no).Rows.Cast<DataRow>()).ItemArray);
+            Assert.Equal(new object[] { "A", "新增", "0" }, Assert.Single(new B_Management().GetAuthNotMenuByAuth(no).Rows.Cast<DataRow>()).ItemArray);
+        }
+
+        [Fact]
         public void WriteLogAppendsLinesWithTheirTime()
         {
             string log = AppDomain.CurrentDomain.BaseDirectory + "log.txt";

@@ -136,7 +136,7 @@ namespace UserAuthority.DAL
                     if (pMenuNo.Trim() == "")
                     {
                         var dvAuth = new System.Data.DataView(Common.Mtd.dtAuthority);
-                        dvAuth.Sort = "AuthType,AuthNo";
+                        dvAuth.Sort = "AuthNo";
                         return dvAuth.ToTable();
                     }
                     else
@@ -144,16 +144,19 @@ namespace UserAuthority.DAL
                         var result = from ma in Common.Mtd.dtMenuAuth.AsEnumerable()
                                      join a in Common.Mtd.dtAuthority.AsEnumerable()
                                        on ma.Field<string>("AuthNo").Trim() equals a.Field<string>("AuthNo").Trim()
-                                     where ma.Field<string>("MenuNo").Trim() == pMenuNo.Trim() && ma.Field<string>("AuthType").Trim() == a.Field<string>("AuthType").Trim()
+                                     where ma.Field<string>("MenuNo").Trim() == pMenuNo.Trim()
                                      orderby ma.Field<string>("AuthType") descending,ma.Field<string>("AuthNo")
                                      select new
                                      {
                                          AuthNo = ma.Field<string>("AuthNo"),
-                                         Notes = a.Field<string>("Notes"),
-                                         AuthType = a.Field<string>("AuthType")
+                                         Notes = a.Field<string>("DefaultText"),
+                                         AuthType = ma.Field<string>("AuthType")
                                      };
 
-                        var dtRetval = Common.Mtd.dtAuthority.Clone();
+                        var dtRetval = new DataTable();
+                        dtRetval.Columns.Add("AuthNo");
+                        dtRetval.Columns.Add("Notes");
+                        dtRetval.Columns.Add("AuthType");
 
                         result.ToList().ForEach(q =>
                         {
@@ -217,14 +220,20 @@ and t1.MenuNo='{1}' and t1.AuthNo is not null
                     var result = from uga in dtMenuValid.AsEnumerable()
         join a in Common.Mtd.dtAuthority.AsEnumerable()
           on uga.Field<string>("AuthNo").Trim() equals a.Field<string>("AuthNo")
-                                 orderby a.Field<string>("AuthType"),a.Field<string>("AuthNo") 
-        select a;
-                    var dtRetval = Common.Mtd.dtAuthority.Clone();
+        join ma in Common.Mtd.dtMenuAuth.AsEnumerable()
+          on a.Field<string>("AuthNo") equals ma.Field<string>("AuthNo")
+        where ma.Field<string>("MenuNo").Trim() == pMenuNo.Trim()
+                                 orderby ma.Field<string>("AuthType"),a.Field<string>("AuthNo") 
+        select new { a, ma };
+                    var dtRetval = new DataTable();
+                    dtRetval.Columns.Add("AuthNo");
+                    dtRetval.Columns.Add("Notes");
+                    dtRetval.Columns.Add("AuthType");
 
                     result.ToList().ForEach(q =>
                     {
-                        dtRetval.Rows.Add(q.Field<string>("AuthNo"), q.Field<string>("Notes"),
-                            q.Field<string>("AuthType"));
+                        dtRetval.Rows.Add(q.a.Field<string>("AuthNo"), q.a.Field<string>("DefaultText"),
+                            q.ma.Field<string>("AuthType"));
                     });
                     return dtRetval;
                 }

@@ -120,12 +120,11 @@ namespace UserAuthority.DAL
                             pMm.MenuName
                             ,pMm.FatherID
                             ,pMm.MenuText
-                            ,pMm.MenuType
-                            ,pMm.TargetForm
-                            ,pMm.TargetFormParameter
-                            ,pMm.ClickEventParameter
                             ,pMm.SortNo
-                            ,true
+                            ,1
+                            ,1
+                            ,1
+                            ,pMm.MenuType
                         });
                     _SaveDtToXml(Mtd.xmlFilePathMenu, Mtd.dtMenu);
                 }
@@ -173,7 +172,7 @@ INSERT INTO t_SYS_Menu(ParentMenuNo,MenuNo,MenuText,TargetForm,Sort,IsValid,Targ
                             on ma.Field<string>("AuthNo") equals a.Field<string>("AuthNo")
                             where m.Field<string>("MenuNo") == MenuNo && !string.IsNullOrWhiteSpace(ma.Field<string>("AuthNo"))
                             orderby a.Field<string>("AuthNo")
-                            select new { AuthNo = ma.Field<string>("AuthNo"), Notes = a.Field<string>("Notes"), AuthType = a.Field<string>("AuthType") };
+                            select new { AuthNo = ma.Field<string>("AuthNo"), Notes = a.Field<string>("DefaultText"), AuthType = ma.Field<string>("AuthType") };
                     DataTable dt = new DataTable();
                     dt.Columns.Add("AuthNo");
                     dt.Columns.Add("Notes");
@@ -214,7 +213,7 @@ INSERT INTO t_SYS_Menu(ParentMenuNo,MenuNo,MenuText,TargetForm,Sort,IsValid,Targ
             {
                 if (Mtd.UseXml)
                 {
-                    DataView dv = new DataView(Mtd.dtMenu,"IsValid = true and MenuType <> 3",@"MenuNo",DataViewRowState.CurrentRows);
+                    DataView dv = new DataView(Mtd.dtMenu,"IsValid = '1' and Type <> '3'",@"MenuNo",DataViewRowState.CurrentRows);
                     return dv.ToTable();
                 }
                 else
