@@ -44,6 +44,11 @@ namespace UserAuthority.Stubs.SqlServer
             db.CreateFunction("right", (string s, long n) => s == null || s.Length <= n ? s : s.Substring(s.Length - (int)n));
             db.CreateFunction("sa_objid", (string name) => ObjectId(name));
             db.CreateFunction("object_id", (string name) => ObjectId(name.Split('.').Last().Trim('[', ']')));
+            db.CreateFunction("single_row", (long count, object value) =>
+            {
+                if (count > 1) { throw new Exception("Subquery returned more than 1 value. This is not permitted when the subquery follows =, !=, <, <= , >, >= or when the subquery is used as an expression."); }
+                return value;
+            });
             NonQuery(@"CREATE VIEW IF NOT EXISTS sysobjects AS
   SELECT sa_objid(name) AS id, name COLLATE NOCASE AS name, 'U' AS xtype FROM sqlite_master WHERE type = 'table';
 CREATE VIEW IF NOT EXISTS syscolumns AS
@@ -134,7 +139,7 @@ CREATE VIEW IF NOT EXISTS syscolumns AS
             }
             catch (SqliteException e)
             {
-                throw new SqlError(e.Message.Contains("no such table") ? 208 : e.Message.Contains("no such column") ? 207 : 50000, e.Message);
+                throw new SqlError(e.Message.Contains("no such table") ? 208 : e.Message.Contains("no such column") ? 207 : e.Message.Contains("Subquery returned") ? 512 : 50000, e.Message);
             }
         }
 
@@ -340,6 +345,19 @@ CREATE VIEW IF NOT EXISTS syscolumns AS
                     }
                 }
                 base.ExplicitVisit(b);
+            }
+
+            /// <summary>A compared subquery may give one row at most, as on SQL Server: single_row(its row count, its value).</summary>
+            public override void ExplicitVisit(BooleanComparisonExpression b)
+            {
+                base.ExplicitVisit(b);
+                foreach (var s in new[] { b.FirstExpression, b.SecondExpression }.OfType<ScalarSubquery>())
+                {
+                    string subquery = TokenText(s, s.FirstTokenIndex, s.LastTokenIndex, edits);
+                    string first, last;
+                    edits[s.FirstTokenIndex] = "single_row((SELECT count(*) FROM " + subquery + "), " + (edits.TryGetValue(s.FirstTokenIndex, out first) ? first : s.ScriptTokenStream[s.FirstTokenIndex].Text);
+                    edits[s.LastTokenIndex] = (edits.TryGetValue(s.LastTokenIndex, out last) ? last : s.ScriptTokenStream[s.LastTokenIndex].Text) + ")";
+                }
             }
 
             bool IsString(ScalarExpression e)
