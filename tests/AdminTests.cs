@@ -97,6 +97,13 @@ namespace UserAuthority.Tests
             Assert.False(api.CheckAuth("M011", "D"));
             users.UpdateGroup(new UserGroupModel { GroupNo = "check-role", GroupNameText = "check-role", IsValid = 0 });
             Assert.False(api.CheckAuth("M010", "A"));
+
+            // a second valid role that holds the menu too
+            users.UpdateGroup(new UserGroupModel { GroupNo = "check-role", GroupNameText = "check-role", IsValid = 1 });
+            users.AddGroup(new UserGroupModel { GroupNo = "check-role-2", GroupNameText = "check-role-2", IsValid = 1 });
+            users.AddUserGroupMapping("check-user", "check-role-2");
+            m.UpdateGroupMenu("check-role-2", "M010", 1);
+            Assert.True(api.CheckAuth("M010", "A"));
         }
 
         [Fact]

@@ -55,6 +55,35 @@ namespace UserAuthority.Tests
             }
         }
 
+        /// <summary>A host's dialog on frm_template: a label, and a context menu that starts with a separator.</summary>
+        class frm_TestMenu : frm_template
+        {
+            Label lblTest = new Label { Name = "lblTest", AutoSize = true };
+            internal ContextMenuStrip cmsTest = new ContextMenuStrip();
+
+            public frm_TestMenu()
+            {
+                cmsTest.Items.Add(new ToolStripSeparator());
+                cmsTest.Items.Add(new ToolStripMenuItem { Name = "tsmiTest" });
+                Controls.Add(lblTest);
+                Name = "frm_TestMenu";
+            }
+        }
+
+        [Fact]
+        public void LabelLineBreaksAndContextMenuItemsAfterASeparatorAreTranslated()
+        {
+            DB db = new DB();
+            db.ExecuteNonQuery("insert into [AMMWS_Language].[dbo].t_SYS_FormWordMapping (FormName, ControlName, WordCode, WeighingType) values ('frm_TestMenu', 'lblTest', 'TEST_LINES', 'W'), ('frm_TestMenu', 'tsmiTest', 'TEST_ITEM', 'W')");
+            db.ExecuteNonQuery("insert into [AMMWS_Language].[dbo].t_SYS_MultiLanguageWords (WordCode, LanguageCode, LanguageText) values ('TEST_LINES', 'zh-CN', N'第一行\\r\\n第二行'), ('TEST_ITEM', 'zh-CN', N'复制')");
+            var frm = new frm_TestMenu();
+            string label = null;
+
+            Assert.Empty(Use(frm, f => label = Find<Label>(f, "lblTest").Text));
+            Assert.Equal("第一行\r\n第二行", label);
+            Assert.Equal("复制", frm.cmsTest.Items[1].Text);
+        }
+
         [Fact]
         public void XmlFilesWrittenFromTheDatabaseGiveADialogsTexts()
         {

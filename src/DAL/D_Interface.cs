@@ -431,7 +431,7 @@ where UserGroupNo in (
         left join t_SYS_UserGroup t2
         on t1.UserGroupNo = t2.UserGroupNo
         where t1.UserName='{0}' and t2.IsValid=1
-) and MenuNo='{1}' and AuthNo='{2}' and MenuNo = (
+) and MenuNo='{1}' and AuthNo='{2}' and MenuNo in (
 select MenuNo from t_SYS_UserGroupAuthority where UserGroupNo in (
 	select t1.UserGroupNo from t_SYS_UserGroupMapping t1
         left join t_SYS_UserGroup t2

@@ -85,7 +85,7 @@ namespace UserAuthority.FormsStyle2
             strCtlID = ctl.Name;
             DataRow[] ctlrows = dt.Select("ControlName='" + strCtlID + "'");
 
-            if (ctlrows.Length > 0) ctl.Text = ctlrows[0]["ControlText"].ToString();
+            if (ctlrows.Length > 0) ctl.Text = ctlrows[0]["ControlText"].ToString().Replace("\\r\\n", "\r\n");
 
             foreach (Control c in ctl.Controls)
             {
@@ -140,7 +140,7 @@ namespace UserAuthority.FormsStyle2
                 {
                     case "ContextMenuStrip":
                         ContextMenuStrip cms = (ContextMenuStrip)fieldInfos[i].GetValue(this);
-                        foreach (ToolStripMenuItem tsmi in cms.Items)
+                        foreach (ToolStripItem tsmi in cms.Items)
                         {
                             DataRow[] ctlrows = dt.Select("ControlName='" + tsmi.Name + "'");
                             if (ctlrows.Length > 0)

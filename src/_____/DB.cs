@@ -481,7 +481,7 @@ namespace UserAuthority.dbHelper
             string connString = "";
             string fileEx = System.IO.Path.GetExtension(ExcelPath);
             Mtd mtd = new Mtd();
-            double clr = 11;
+            double clr = fileEx.Equals(".xls", StringComparison.OrdinalIgnoreCase) ? 11 : 12;
             if (clr <= 11)//office 2003及以下版本下读取excel
             {
                 connString = "Provider=Microsoft.Jet.OLEDB.4.0; Data Source =" + ExcelPath + ";Extended Properties='Excel 8.0;HDR=Yes;IMEX=1'";
