@@ -20,7 +20,7 @@ namespace UserAuthority.DAL
         /// <summary>
         /// 转义单引号
         /// </summary>
-        private static string SqlText(string value)
+        private static string SqlEscape(string value)
         {
             return value == null ? null : value.Replace("'", "''");
         }
@@ -38,7 +38,7 @@ namespace UserAuthority.DAL
                 string condition = "";
                 if (!string.IsNullOrWhiteSpace(pGroupNo))
                 {
-                    condition += string.Format("where t2.UserGroupNo = '{0}'", SqlText(pGroupNo));
+                    condition += string.Format("where t2.UserGroupNo = '{0}'", SqlEscape(pGroupNo));
                 }
 
                 sb.AppendFormat(@"
@@ -98,7 +98,7 @@ namespace UserAuthority.DAL
                 if (Common.Mtd.UseXml)
                 {
                     var dvMenu = new System.Data.DataView(Common.Mtd.dtAuthority);
-                    dvMenu.RowFilter = "AuthNo = '" + SqlText(pAuthNo.Trim()) + "'";
+                    dvMenu.RowFilter = "AuthNo = '" + SqlEscape(pAuthNo.Trim()) + "'";
                     if ((dvMenu.ToTable() ?? new DataTable()).Rows.Count < 1)
                     {
                         return false;
@@ -107,7 +107,7 @@ namespace UserAuthority.DAL
                 else
                 {
                     StringBuilder sb = new StringBuilder();
-                    sb.AppendFormat("select AuthNo from t_SYS_UserAuthority where AuthNo='{0}'", SqlText(pAuthNo));
+                    sb.AppendFormat("select AuthNo from t_SYS_UserAuthority where AuthNo='{0}'", SqlEscape(pAuthNo));
                     DataTable dt = db.ExecuteDataTable(sb.ToString());
                     if (dt == null || dt.Rows.Count < 1)
                     {
@@ -185,7 +185,7 @@ namespace UserAuthority.DAL
  left join t_SYS_UserAuthority t2 on t1.AuthNo=t2.AuthNo
  where t1.MenuNo='{0}'
     order by t2.AuthType,t1.AuthNo
-", SqlText(pMenuNo));
+", SqlEscape(pMenuNo));
                 }
                 return
                     db.ExecuteDataTable(sb.ToString());
@@ -215,7 +215,7 @@ namespace UserAuthority.DAL
       where A.UserName='{0}' and B.IsValid=1
 )
 and t1.MenuNo='{1}' and t1.AuthNo is not null
-",SqlText(Common.Mtd.UserName), SqlText(pMenuNo)));
+",SqlEscape(Common.Mtd.UserName), SqlEscape(pMenuNo)));
 
                     var result = from uga in dtMenuValid.AsEnumerable()
         join a in Common.Mtd.dtAuthority.AsEnumerable()
@@ -251,7 +251,7 @@ where t1.UserGroupNo in (
       where A.UserName='{0}' and B.IsValid=1
 ) and t1.MenuNo='{1}' and t1.AuthNo is not null
 order by t2.AuthType,t2.AuthNo
-", SqlText(Common.Mtd.UserName), SqlText(pMenuNo));
+", SqlEscape(Common.Mtd.UserName), SqlEscape(pMenuNo));
                 return
                     db.ExecuteDataTable(sb.ToString());
             }
@@ -287,7 +287,7 @@ order by t2.AuthType,t2.AuthNo
                 sb.AppendFormat(@"
 select * from t_SYS_UserGroupAuthority
  where UserGroupNo='{0}'
-", SqlText(pGroupNo));
+", SqlEscape(pGroupNo));
                 return db.ExecuteDataTable(sb.ToString());
             }
             catch
@@ -342,7 +342,7 @@ select * from t_SYS_UserGroupAuthority
         ,MenuNo
       ,[CreateTime]) values (
  '{0}','{1}' ,getdate() )
-", SqlText(pGroupNo), SqlText(pMenuNo));
+", SqlEscape(pGroupNo), SqlEscape(pMenuNo));
                     db.ExecuteNonQuery(sb.ToString());
                 }
                 else if (type == 2)
@@ -351,7 +351,7 @@ select * from t_SYS_UserGroupAuthority
                         @"
  delete from t_SYS_UserGroupAuthority where [UserGroupNo]='{0}' and 
       [MenuNo]= '{1}' and AuthNo is null
-", SqlText(pGroupNo), SqlText(pMenuNo));
+", SqlEscape(pGroupNo), SqlEscape(pMenuNo));
 
                     db.ExecuteNonQuery(sb.ToString());
                 }
@@ -381,7 +381,7 @@ select * from t_SYS_UserGroupAuthority
       ,[CreateTime]) values (
    '{0}','{1}','{2}','{3}',getdate()
   )
-", SqlText(pGroupNo), SqlText(pMenuNo), SqlText(pAuthNo), SqlText(pAuthType));
+", SqlEscape(pGroupNo), SqlEscape(pMenuNo), SqlEscape(pAuthNo), SqlEscape(pAuthType));
                     db.ExecuteNonQuery(sb.ToString());
                 }
                 else if (type == 2)
@@ -390,7 +390,7 @@ select * from t_SYS_UserGroupAuthority
                         @"
  delete from t_SYS_UserGroupAuthority where
   [UserGroupNo]='{0}' and MenuNo='{1}' and [AuthNo]='{2}' and [AuthType]='{3}'
-", SqlText(pGroupNo), SqlText(pMenuNo), SqlText(pAuthNo), SqlText(pAuthType));
+", SqlEscape(pGroupNo), SqlEscape(pMenuNo), SqlEscape(pAuthNo), SqlEscape(pAuthType));
 
                     db.ExecuteNonQuery(sb.ToString());
                 }
@@ -420,7 +420,7 @@ select * from t_SYS_UserGroupAuthority
       ,[CreateTime]) values (
    '{0}','{1}','{2}','{3}',getdate()
   )
-", SqlText(pGroupNo), SqlText(pMenuNo), SqlText(pAuthNo), SqlText(pParentAuthNo));
+", SqlEscape(pGroupNo), SqlEscape(pMenuNo), SqlEscape(pAuthNo), SqlEscape(pParentAuthNo));
                     db.ExecuteNonQuery(sb.ToString());
                 }
                 else if (type == 2)
@@ -429,7 +429,7 @@ select * from t_SYS_UserGroupAuthority
                         @"
  delete from t_SYS_UserGroupAuthority where
   [UserGroupNo]='{0}' and MenuNo='{1}' and [AuthNo]='{2}' and [ParentAuthNo]='{3}'
-", SqlText(pGroupNo), SqlText(pMenuNo), SqlText(pAuthNo), SqlText(pParentAuthNo));
+", SqlEscape(pGroupNo), SqlEscape(pMenuNo), SqlEscape(pAuthNo), SqlEscape(pParentAuthNo));
 
                     db.ExecuteNonQuery(sb.ToString());
                 }

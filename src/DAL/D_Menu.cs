@@ -135,14 +135,14 @@ namespace UserAuthority.DAL
 INSERT INTO t_SYS_Menu(ParentMenuNo,MenuNo,MenuText,TargetForm,Sort,IsValid,TargetFormParameter,ClickEventParameter,MenuType) 
         VALUES( '{0}','{1}','{2}','{3}','{4}',1,'{5}','{6}','{7}' )
 "
-                                        ,EscapeSqlText(pMm.FatherID)
-                                        ,EscapeSqlText(pMm.MenuName)
-                                        ,EscapeSqlText(pMm.MenuText)
-                                        ,EscapeSqlText(pMm.TargetForm)
-                                        ,EscapeSqlText(pMm.SortNo)
-                                        ,EscapeSqlText(pMm.TargetFormParameter)
-                                        ,EscapeSqlText(pMm.ClickEventParameter)
-                                        ,EscapeSqlText(pMm.MenuType)
+                                        ,SqlEscape(pMm.FatherID)
+                                        ,SqlEscape(pMm.MenuName)
+                                        ,SqlEscape(pMm.MenuText)
+                                        ,SqlEscape(pMm.TargetForm)
+                                        ,SqlEscape(pMm.SortNo)
+                                        ,SqlEscape(pMm.TargetFormParameter)
+                                        ,SqlEscape(pMm.ClickEventParameter)
+                                        ,SqlEscape(pMm.MenuType)
                                         );
                     db.ExecuteNonQuery(sb.ToString());
                 }
@@ -193,7 +193,7 @@ INSERT INTO t_SYS_Menu(ParentMenuNo,MenuNo,MenuText,TargetForm,Sort,IsValid,Targ
  left join t_SYS_UserAuthority t3 on t2.AuthNo=t3.AuthNo 
  where t1.MenuNo='{0}' and t2.AuthNo is not null
  order by t3.AuthNo"
-                , EscapeSqlText(MenuNo)));
+                , SqlEscape(MenuNo)));
                 }
             }
             catch
@@ -246,7 +246,7 @@ INSERT INTO t_SYS_Menu(ParentMenuNo,MenuNo,MenuText,TargetForm,Sort,IsValid,Targ
           where A.UserName='{0}' and B.IsValid=1
 ) and AuthType=3 and MenuNo='{1}'
 "
-                       , EscapeSqlText(Mtd.UserName), EscapeSqlText(pMenuNo)));
+                       , SqlEscape(Mtd.UserName), SqlEscape(pMenuNo)));
 
                     DataTable dtLwb = Mtd.dtMultiLanguageWordBankMenuAuth;
                     if (dtLwb == null)
@@ -306,7 +306,7 @@ select t2.* from t_SYS_UserGroupAuthority t1
           where A.UserName='{0}' and B.IsValid=1
 ) and t1.AuthType=3 and t1.MenuNo='{1}' and t2.IsValid=1
 "
-                                             , EscapeSqlText(Mtd.UserName), EscapeSqlText(pMenuNo)));
+                                             , SqlEscape(Mtd.UserName), SqlEscape(pMenuNo)));
                 }
                 
             }
@@ -371,14 +371,14 @@ select t2.* from t_SYS_UserGroupAuthority t1
                         sb.AppendFormat(@"
  insert into t_SYS_MenuAuthority (MenuNo,AuthNo,AuthType,CreateTime) values 
  ('{0}','{1}','{2}',getdate())
-", EscapeSqlText(pMenuNo), EscapeSqlText(pAuthNo), EscapeSqlText(pAuthType));
+", SqlEscape(pMenuNo), SqlEscape(pAuthNo), SqlEscape(pAuthType));
                         db.ExecuteNonQuery(sb.ToString());
                     }
                     else if (type == 2)
                     {
                         sb.AppendFormat(@"
  delete from t_SYS_MenuAuthority where MenuNo = '{0}' and AuthNo='{1}' and AuthType='{2}'
-", EscapeSqlText(pMenuNo), EscapeSqlText(pAuthNo), EscapeSqlText(pAuthType));
+", SqlEscape(pMenuNo), SqlEscape(pAuthNo), SqlEscape(pAuthType));
                         db.ExecuteNonQuery(sb.ToString());
                     }
                 }
@@ -390,7 +390,7 @@ select t2.* from t_SYS_UserGroupAuthority t1
 
         }
 
-        private static string EscapeSqlText(object value)
+        private static string SqlEscape(object value)
         {
             return value == null ? null : value.ToString().Replace("'", "''");
         }

@@ -19,7 +19,7 @@ namespace UserAuthority.DAL
         /// </summary>
         /// <param name="pValue">值</param>
         /// <returns>转义后的字符串</returns>
-        private static string SqlStr(object pValue)
+        private static string SqlEscape(object pValue)
         {
             return pValue == null ? null : pValue.ToString().Replace("'", "''");
         }
@@ -84,7 +84,7 @@ namespace UserAuthority.DAL
 and t1.MenuNo='{1}'
  -- and t2.IsValid=1 
  and t1.AuthType=2 and t2.IsDefault=0 and t2.UserGroupNo != 'sa'
-", SqlStr(Mtd.UserName), SqlStr(pMenuNo));
+", SqlEscape(Mtd.UserName), SqlEscape(pMenuNo));
 
                 return db.ExecuteDataTable(strSql.ToString());
             }
@@ -109,7 +109,7 @@ and t1.MenuNo='{1}'
  select t2.UserGroupNo,t2.UserGroupName,t2.UserGroupNameText,t2.Notes,t2.CreateTime,t2.UpdateTime,t2.IsValid,t2.IsDefault
  from [t_SYS_UserGroupMapping] t1 
  left join t_SYS_UserGroup t2 on t1.[UserGroupNo] = t2.[UserGroupNo]
- where t1.[UserName] = '{0}'", SqlStr(pUserName));
+ where t1.[UserName] = '{0}'", SqlEscape(pUserName));
 
                 return db.ExecuteDataTable(strSql.ToString());
             }
@@ -129,7 +129,7 @@ and t1.MenuNo='{1}'
             try
             {
                 StringBuilder strSql = new StringBuilder();
-                strSql.AppendFormat("select id from [t_SYS_UserGroup] where [UserGroupNo]='{0}' ", SqlStr(pGroupNo));
+                strSql.AppendFormat("select id from [t_SYS_UserGroup] where [UserGroupNo]='{0}' ", SqlEscape(pGroupNo));
 
                 DataTable dt = db.ExecuteDataTable(strSql.ToString());
                 if (dt != null && dt.Rows.Count > 0)
@@ -169,7 +169,7 @@ and t1.MenuNo='{1}'
   ) values ( 
   '{0}','{1}','{2}','{3}',getdate(),getdate(),{4}
   )
-", SqlStr(pUgm.GroupNo), SqlStr(pUgm.GroupName), SqlStr(pUgm.GroupNameText), SqlStr(pUgm.Notes), pUgm.IsValid);
+", SqlEscape(pUgm.GroupNo), SqlEscape(pUgm.GroupName), SqlEscape(pUgm.GroupNameText), SqlEscape(pUgm.Notes), pUgm.IsValid);
                 arrSql.Add(strSql.ToString());
 
 
@@ -196,7 +196,7 @@ and t1.MenuNo='{1}'
  from t_SYS_UserGroupAuthority where UserGroupNo = (
     select top(1) UserGroupNo from t_SYS_UserGroup where IsDefault=1
 )
-", SqlStr(pUgm.GroupNo));
+", SqlEscape(pUgm.GroupNo));
                     arrSql.Add(strSql.ToString());
 
                 if (Mtd.UseXml)
@@ -224,7 +224,7 @@ insert into t_SYS_UserAuthority (
 	  ) values (
 	  '{0}','{1}',GETDATE(),GETDATE(),0
 	  );
-", SqlStr(pUgm.GroupNo), SqlStr(pUgm.GroupNameText));
+", SqlEscape(pUgm.GroupNo), SqlEscape(pUgm.GroupNameText));
                     arrSql.Add(strSql.ToString());
 
                     strSql.Clear();
@@ -243,7 +243,7 @@ insert into t_SYS_MenuAuthority (
 	  'M035', '{0}',0,GETDATE()
 	  )
 */
-", SqlStr(pUgm.GroupNo));
+", SqlEscape(pUgm.GroupNo));
                     arrSql.Add(strSql.ToString());
                 }
 
@@ -264,7 +264,7 @@ insert into t_SYS_UserGroupAuthority (
 	  ) values (
 	  '{0}','M035','{1}',GETDATE(),0
 	  )
-", SqlStr(Mtd.UserGroupNo), SqlStr(pUgm.GroupNo));
+", SqlEscape(Mtd.UserGroupNo), SqlEscape(pUgm.GroupNo));
                 arrSql.Add(strSql.ToString());
 
                 return db.ExecuteSqlTran_1(arrSql);
@@ -289,7 +289,7 @@ insert into t_SYS_UserGroupAuthority (
 
                 strSql.AppendFormat(@"
  delete from [t_SYS_UserGroup] where [UserGroupNo]= '{0}'
-", SqlStr(pGroupNo));
+", SqlEscape(pGroupNo));
                 arrSql.Add(strSql.ToString());
 
 
@@ -307,7 +307,7 @@ insert into t_SYS_UserGroupAuthority (
 
       -- 删除用户、角色对应关系
       delete from t_SYS_UserGroupMapping where UserGroupNo='{0}'
-", SqlStr(pGroupNo));
+", SqlEscape(pGroupNo));
                 arrSql.Add(strSql.ToString());
 
 
@@ -351,7 +351,7 @@ insert into t_SYS_UserGroupAuthority (
                     strSql.AppendFormat(@"
 -- 窗体权限
 	  delete from t_SYS_MenuAuthority where AuthNo='{0}'
-", SqlStr(pGroupNo));
+", SqlEscape(pGroupNo));
                     arrSql.Add(strSql.ToString());
                 }
 
@@ -382,7 +382,7 @@ insert into t_SYS_UserGroupAuthority (
       ,[UpdateTime]=getdate()
       ,[IsValid]={3}
   where UserGroupNo='{4}'
-", SqlStr(pUgm.GroupName), SqlStr(pUgm.GroupNameText), SqlStr(pUgm.Notes), pUgm.IsValid, SqlStr(pUgm.GroupNo));
+", SqlEscape(pUgm.GroupName), SqlEscape(pUgm.GroupNameText), SqlEscape(pUgm.Notes), pUgm.IsValid, SqlEscape(pUgm.GroupNo));
 
                 int cnt = db.ExecuteNonQuery(strSql.ToString());
                 if (cnt > 0)
@@ -441,7 +441,7 @@ insert into t_SYS_UserGroupAuthority (
                 }
                 else
                 {
-                    strSql.AppendFormat("select * from [t_SYS_User] where [UserGroupNo]='{0}' order by [UserName]", SqlStr(pGroupNo));
+                    strSql.AppendFormat("select * from [t_SYS_User] where [UserGroupNo]='{0}' order by [UserName]", SqlEscape(pGroupNo));
                 }
 
                 return db.ExecuteDataTable(strSql.ToString());
@@ -501,7 +501,7 @@ insert into t_SYS_UserGroupAuthority (
  ) and t1.MenuNo='{1}'
  and t2.IsValid=1 
  and t1.AuthType=1
-", SqlStr(Mtd.UserName), SqlStr(pMenuNo));
+", SqlEscape(Mtd.UserName), SqlEscape(pMenuNo));
 
                 return db.ExecuteDataTable(strSql.ToString());
             }
@@ -522,7 +522,7 @@ insert into t_SYS_UserGroupAuthority (
             try
             {
                 StringBuilder strSql = new StringBuilder();
-                strSql.AppendFormat("select id from [t_SYS_User] where [UserNo]='{0}' ", SqlStr(pUserNo));
+                strSql.AppendFormat("select id from [t_SYS_User] where [UserNo]='{0}' ", SqlEscape(pUserNo));
 
                 DataTable dt = db.ExecuteDataTable(strSql.ToString());
                 if (dt != null && dt.Rows.Count > 0)
@@ -548,7 +548,7 @@ insert into t_SYS_UserGroupAuthority (
             try
             {
                 StringBuilder strSql = new StringBuilder();
-                strSql.AppendFormat("select id from [t_SYS_User] where [UserName]='{0}' ", SqlStr(pUserName));
+                strSql.AppendFormat("select id from [t_SYS_User] where [UserName]='{0}' ", SqlEscape(pUserName));
 
                 DataTable dt = db.ExecuteDataTable(strSql.ToString());
                 if (dt != null && dt.Rows.Count > 0)
@@ -590,7 +590,7 @@ insert into t_SYS_UserGroupAuthority (
   ) values ( 
   '{0}','{1}','{2}','{3}',getdate(),getdate(),{4},'{5}','{6}','{7}'
   )
-", SqlStr(pUm.UserNo), SqlStr(pUm.UserName), SqlStr(pUm.UserNickName), SqlStr(pUm.Notes), pUm.IsValid, SqlStr(pUm.UserGroupNo), SqlStr(pUm.Password), SqlStr(pUm.CardNo));
+", SqlEscape(pUm.UserNo), SqlEscape(pUm.UserName), SqlEscape(pUm.UserNickName), SqlEscape(pUm.Notes), pUm.IsValid, SqlEscape(pUm.UserGroupNo), SqlEscape(pUm.Password), SqlEscape(pUm.CardNo));
 
                 int cnt = db.ExecuteNonQuery(strSql.ToString());
                 if (cnt > 0)
@@ -619,7 +619,7 @@ insert into t_SYS_UserGroupAuthority (
 
                 strSql.AppendFormat(@"
  delete from [t_SYS_User] where [UserName]= '{0}'
-", SqlStr(pUserName));
+", SqlEscape(pUserName));
 
                 int cnt = db.ExecuteNonQuery(strSql.ToString());
                 if (cnt > 0)
@@ -659,7 +659,7 @@ insert into t_SYS_UserGroupAuthority (
     ,[CardNo]='{5}'
   --where UserNo='{6}'
     where UserName='{6}'
-", SqlStr(pUm.UserName), SqlStr(pUm.UserNickName), SqlStr(pUm.UserGroupNo), SqlStr(pUm.Notes), pUm.IsValid, SqlStr(pUm.CardNo), SqlStr(pUm.UserName));
+", SqlEscape(pUm.UserName), SqlEscape(pUm.UserNickName), SqlEscape(pUm.UserGroupNo), SqlEscape(pUm.Notes), pUm.IsValid, SqlEscape(pUm.CardNo), SqlEscape(pUm.UserName));
                 }
                 else
                 {
@@ -675,7 +675,7 @@ insert into t_SYS_UserGroupAuthority (
     ,CardNo='{6}'
   --where UserNo='{7}'
 where UserName='{7}'
-", SqlStr(pUm.UserName), SqlStr(pUm.Password), SqlStr(pUm.UserNickName), SqlStr(pUm.UserGroupNo), SqlStr(pUm.Notes), pUm.IsValid, SqlStr(pUm.CardNo), SqlStr(pUm.UserName));
+", SqlEscape(pUm.UserName), SqlEscape(pUm.Password), SqlEscape(pUm.UserNickName), SqlEscape(pUm.UserGroupNo), SqlEscape(pUm.Notes), pUm.IsValid, SqlEscape(pUm.CardNo), SqlEscape(pUm.UserName));
                 }
 
                 int cnt = db.ExecuteNonQuery(strSql.ToString());
@@ -708,7 +708,7 @@ where UserName='{7}'
 update [t_SYS_User] set
     Password='{0}'
 where UserName='{1}'
-", SqlStr(pNewPassword), SqlStr(pUserName));
+", SqlEscape(pNewPassword), SqlEscape(pUserName));
 
                 int cnt = db.ExecuteNonQuery(strSql.ToString());
                 if (cnt > 0)
@@ -741,7 +741,7 @@ where UserName='{1}'
 update [t_SYS_User] set
     Password='{0}'
 where UserName='{1}' and Password='{2}'
-", SqlStr(pNewPassword), SqlStr(pUserName), SqlStr(pOldPassword));
+", SqlEscape(pNewPassword), SqlEscape(pUserName), SqlEscape(pOldPassword));
 
                 int cnt = db.ExecuteNonQuery(strSql.ToString());
                 if (cnt > 0)
@@ -778,7 +778,7 @@ where UserName='{1}' and Password='{2}'
   ) values ( 
   '{0}','{1}',getdate(),getdate()
   )
-", SqlStr(pUserName), SqlStr(pGroupNo));
+", SqlEscape(pUserName), SqlEscape(pGroupNo));
 
                 int cnt = db.ExecuteNonQuery(strSql.ToString());
                 if (cnt > 0)
@@ -808,7 +808,7 @@ where UserName='{1}' and Password='{2}'
 
                 strSql.AppendFormat(@"
  delete from [t_SYS_UserGroupMapping] where [UserName]= '{0}' and [UserGroupNo]='{1}'
-", SqlStr(pUserName), SqlStr(pGroupNo));
+", SqlEscape(pUserName), SqlEscape(pGroupNo));
 
                 int cnt = db.ExecuteNonQuery(strSql.ToString());
                 if (cnt > 0)

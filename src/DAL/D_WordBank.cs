@@ -15,7 +15,7 @@ namespace UserAuthority.DAL
         /// 转义SQL字符串值中的单引号
         /// </summary>
         /// <param name="Value">值</param>
-        private static string SqlStr(string Value)
+        private static string SqlEscape(string Value)
         {
             return Value == null ? null : Value.Replace("'", "''");
         }
@@ -47,8 +47,8 @@ namespace UserAuthority.DAL
                             sb.Append("select  " + string.Format(CommandStr, "LanguageText"));
                             sb.Append(" from t_SYS_WordBank A ");
                             sb.AppendFormat(" Left Join [{0}].dbo.t_SYS_MultiLanguageWords B ", LanguageDB);
-                            sb.AppendFormat(" On A.LanguageWordCode = B.WordCode and B.LanguageCode ='{0}'", SqlStr(Language));
-                            sb.AppendFormat(" where WordGroup='{0}' order by SortID", SqlStr(WordClassCode));
+                            sb.AppendFormat(" On A.LanguageWordCode = B.WordCode and B.LanguageCode ='{0}'", SqlEscape(Language));
+                            sb.AppendFormat(" where WordGroup='{0}' order by SortID", SqlEscape(WordClassCode));
                         }
                         else
                         {
@@ -58,7 +58,7 @@ namespace UserAuthority.DAL
                             sb.Append(" from t_SYS_WordBank A ");
                             sb.AppendFormat(" Left Join [{0}].dbo.t_SYS_MultiLanguageWords B ", LanguageDB);
                             sb.Append(" On A.LanguageWordCode = B.WordCode");
-                            sb.AppendFormat(" where WordGroup='{0}' order by SortID", SqlStr(WordClassCode));
+                            sb.AppendFormat(" where WordGroup='{0}' order by SortID", SqlEscape(WordClassCode));
                         }
                     }
                     else
@@ -66,10 +66,10 @@ namespace UserAuthority.DAL
                         Language = d_WordBank.GetLanguageCode(string.Empty, "t_SYS_WordBank", Mtd.Language);
                         switch (TypeCode)
                         {
-                            case 1: sb.AppendFormat("select WordCode from t_SYS_WordBank where WordGroup='{0}' order by SortID", SqlStr(WordClassCode)); break;
-                            case 2: sb.AppendFormat("select [{1}] AS WordName from t_SYS_WordBank where WordGroup='{0}' order by SortID", SqlStr(WordClassCode), Language); break;
-                            case 3: sb.AppendFormat("select WordCode,[{1}] AS WordName from t_SYS_WordBank where WordGroup='{0}' order by SortID", SqlStr(WordClassCode), Language); break;
-                            case 4: sb.AppendFormat("select WordCode,WordCode+'-'+[{1}] AS WordName from t_SYS_WordBank where WordGroup='{0}' order by SortID", SqlStr(WordClassCode), Language); break;
+                            case 1: sb.AppendFormat("select WordCode from t_SYS_WordBank where WordGroup='{0}' order by SortID", SqlEscape(WordClassCode)); break;
+                            case 2: sb.AppendFormat("select [{1}] AS WordName from t_SYS_WordBank where WordGroup='{0}' order by SortID", SqlEscape(WordClassCode), Language); break;
+                            case 3: sb.AppendFormat("select WordCode,[{1}] AS WordName from t_SYS_WordBank where WordGroup='{0}' order by SortID", SqlEscape(WordClassCode), Language); break;
+                            case 4: sb.AppendFormat("select WordCode,WordCode+'-'+[{1}] AS WordName from t_SYS_WordBank where WordGroup='{0}' order by SortID", SqlEscape(WordClassCode), Language); break;
                         }
                     }
                 }
@@ -78,10 +78,10 @@ namespace UserAuthority.DAL
                     Language = d_WordBank.GetLanguageCode(string.Empty, "t_SYS_WordBank", Mtd.Language);
                     switch (TypeCode)
                     {
-                        case 1: sb.AppendFormat("select WordCode from t_SYS_WordBank where WordGroup='{0}' order by SortID", SqlStr(WordClassCode)); break;
-                        case 2: sb.AppendFormat("select [{1}] AS WordName from t_SYS_WordBank where WordGroup='{0}' order by SortID", SqlStr(WordClassCode), Language); break;
-                        case 3: sb.AppendFormat("select WordCode,[{1}] AS WordName from t_SYS_WordBank where WordGroup='{0}' order by SortID", SqlStr(WordClassCode), Language); break;
-                        case 4: sb.AppendFormat("select WordCode,WordCode+'-'+[{1}] AS WordName from t_SYS_WordBank where WordGroup='{0}' order by SortID", SqlStr(WordClassCode), Language); break;
+                        case 1: sb.AppendFormat("select WordCode from t_SYS_WordBank where WordGroup='{0}' order by SortID", SqlEscape(WordClassCode)); break;
+                        case 2: sb.AppendFormat("select [{1}] AS WordName from t_SYS_WordBank where WordGroup='{0}' order by SortID", SqlEscape(WordClassCode), Language); break;
+                        case 3: sb.AppendFormat("select WordCode,[{1}] AS WordName from t_SYS_WordBank where WordGroup='{0}' order by SortID", SqlEscape(WordClassCode), Language); break;
+                        case 4: sb.AppendFormat("select WordCode,WordCode+'-'+[{1}] AS WordName from t_SYS_WordBank where WordGroup='{0}' order by SortID", SqlEscape(WordClassCode), Language); break;
                     }
                 }
                 DB db = new DB();
@@ -114,8 +114,8 @@ namespace UserAuthority.DAL
                     {
                         sb.Clear();
                         sb.AppendFormat(" select ControlName,LanguageText AS ControlText from [{0}].[dbo].t_SYS_FormWordMapping t1 ", LanguageDB);
-                        sb.AppendFormat(" left join [{0}].[dbo].t_SYS_MultiLanguageWords t2 on t1.WordCode=t2.WordCode and t2.LanguageCode='{1}' ", LanguageDB, SqlStr(Language));
-                        sb.AppendFormat(" where WeighingType='{0}' and FormName='{1}'", SqlStr(TName), SqlStr(FormName));
+                        sb.AppendFormat(" left join [{0}].[dbo].t_SYS_MultiLanguageWords t2 on t1.WordCode=t2.WordCode and t2.LanguageCode='{1}' ", LanguageDB, SqlEscape(Language));
+                        sb.AppendFormat(" where WeighingType='{0}' and FormName='{1}'", SqlEscape(TName), SqlEscape(FormName));
                     }
                     else
                     {
@@ -123,7 +123,7 @@ namespace UserAuthority.DAL
                         sb.Clear();
                         sb.AppendFormat(" select ControlName,[{0}] AS ControlText from [{1}].[dbo].t_SYS_FormWordMapping t1 ", Language, LanguageDB);
                         sb.AppendFormat(" left join [{0}].[dbo].t_SYS_MultiLanguageWords t2 on t1.WordCode=t2.WordCode ", LanguageDB);
-                        sb.AppendFormat(" where WeighingType='{0}' and FormName='{1}'", SqlStr(TName), SqlStr(FormName));
+                        sb.AppendFormat(" where WeighingType='{0}' and FormName='{1}'", SqlEscape(TName), SqlEscape(FormName));
                     }
                 }
                 else
@@ -131,7 +131,7 @@ namespace UserAuthority.DAL
                     Language = GetLanguageCode(string.Empty, "t_SYS_MultiLanguageWords", Mtd.Language);
                     sb.AppendFormat(" select ControlName,[{0}] AS ControlText from t_SYS_FormWordMapping t1 ", Language);
                     sb.Append(" left join t_SYS_MultiLanguageWords t2 on t1.WordCode=t2.WordCode ");
-                    sb.AppendFormat(" where FormName='{0}'", SqlStr(FormName));
+                    sb.AppendFormat(" where FormName='{0}'", SqlEscape(FormName));
                 }
                 DB db = new DB();
                 return db.ExecuteDataTable(sb.ToString());
@@ -157,14 +157,14 @@ namespace UserAuthority.DAL
                 {
                     strSql.Append("select IsExist from(");
                     strSql.AppendFormat(" SELECT 1 as IsExist FROM [{0}].[dbo].SYSOBJECTS  T1 INNER JOIN [{0}].[dbo].SYSCOLUMNS T2 ON T1.ID=T2.ID", LanguageDB);
-                    strSql.AppendFormat("  WHERE T1.NAME='{0}' AND T2.NAME='{1}'", SqlStr(TableName), SqlStr(ColumnName));
+                    strSql.AppendFormat("  WHERE T1.NAME='{0}' AND T2.NAME='{1}'", SqlEscape(TableName), SqlEscape(ColumnName));
                     strSql.Append(") A ");
                 }
                 else
                 {
                     strSql.Append("select IsExist from(");
                     strSql.Append(" SELECT 1 as IsExist FROM [dbo].SYSOBJECTS  T1 INNER JOIN [dbo].SYSCOLUMNS T2 ON T1.ID=T2.ID");
-                    strSql.AppendFormat("  WHERE T1.NAME='{0}' AND T2.NAME='{1}'", SqlStr(TableName), SqlStr(ColumnName));
+                    strSql.AppendFormat("  WHERE T1.NAME='{0}' AND T2.NAME='{1}'", SqlEscape(TableName), SqlEscape(ColumnName));
                     strSql.Append(") A ");
                 }
                 DB db = new DB();
