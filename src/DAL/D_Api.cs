@@ -344,7 +344,7 @@ select MenuNo from t_SYS_UserGroupAuthority where UserGroupNo != 'sa' and AuthNo
                 if (UserAuthority.Common.Mtd.mRootWPF == null) { return retVal; }
                 foreach (MenuItem mi in UserAuthority.Common.Mtd.mRootWPF.Items)
                 {
-                    retVal = GetMenu2(pMenuNo, mi);
+                    retVal = GetMenuRecursion(pMenuNo, mi);
                     if (retVal != null) { return retVal; }
                 }
                 return retVal;
@@ -354,7 +354,7 @@ select MenuNo from t_SYS_UserGroupAuthority where UserGroupNo != 'sa' and AuthNo
                 throw;
             }
         }
-        private System.Windows.Controls.MenuItem GetMenu2(string pMenuNo, System.Windows.Controls.MenuItem pMi)
+        private System.Windows.Controls.MenuItem GetMenuRecursion(string pMenuNo, System.Windows.Controls.MenuItem pMi)
         {
             try
             {
@@ -365,7 +365,7 @@ select MenuNo from t_SYS_UserGroupAuthority where UserGroupNo != 'sa' and AuthNo
                 System.Windows.Controls.MenuItem retVal = null;
                 foreach (MenuItem mi in pMi.Items)
                 {
-                    retVal = GetMenu2(pMenuNo, mi);
+                    retVal = GetMenuRecursion(pMenuNo, mi);
                     if (retVal != null) { return retVal; }
                 }
                 return retVal;

@@ -15,47 +15,47 @@ namespace UserAuthority.DAL
     {
         public delegate void DelegEvent(string[] Parameter);
 
-        private DelegEvent myEvent1;
+        private DelegEvent _menuClickDelegEvent;
 
         public event DelegEvent menu_click_deleg_event
         {
             add
             {
-                myEvent1 = (DelegEvent)Delegate.Combine(myEvent1, value);
+                _menuClickDelegEvent += value;
             }
             remove
             {
-                myEvent1 = (DelegEvent)Delegate.Remove(myEvent1, value);
+                _menuClickDelegEvent -= value;
             }
 
         }
 
-        private static DelegEvent myEvent2;
+        private static DelegEvent _formAuthInit;
 
         public static event DelegEvent FormAuthInit
         {
             add
             {
-                myEvent2 = (DelegEvent)Delegate.Combine(myEvent2, value);
+                _formAuthInit += value;
             }
             remove
             {
-                myEvent2 = (DelegEvent)Delegate.Remove(myEvent2, value);
+                _formAuthInit -= value;
             }
 
         }
 
-        private static DelegEvent myEvent3;
+        private static DelegEvent _formAuthCheck;
 
         public static event DelegEvent FormAuthCheck
         {
             add
             {
-                myEvent3 = (DelegEvent)Delegate.Combine(myEvent3, value);
+                _formAuthCheck += value;
             }
             remove
             {
-                myEvent3 = (DelegEvent)Delegate.Remove(myEvent3, value);
+                _formAuthCheck -= value;
             }
 
         }
@@ -260,8 +260,8 @@ select MenuNo from t_SYS_UserGroupAuthority where UserGroupNo != 'sa' and AuthNo
                 if (mItem != null && mItem.Tag != null)
                 {
                     string[] Parms = mItem.Tag.ToString().Split('|');
-                    if (myEvent1 != null)
-                        myEvent1(Parms);
+                    if (_menuClickDelegEvent != null)
+                        _menuClickDelegEvent(Parms);
                 }
             }
             catch
@@ -333,7 +333,7 @@ select MenuNo from t_SYS_UserGroupAuthority where UserGroupNo != 'sa' and AuthNo
                 MenuItem miTarget = null;
                 foreach (MenuItem mie in Mtd.mRootWPF.Items)
                 {
-                    miTarget = GetMenu2(pMenuNo, mie);
+                    miTarget = GetMenuRecursion(pMenuNo, mie);
                     if (miTarget != null)
                     {
                         return miTarget;
@@ -347,7 +347,7 @@ select MenuNo from t_SYS_UserGroupAuthority where UserGroupNo != 'sa' and AuthNo
             }
         }
 
-        private MenuItem GetMenu2(string pMenuNo, MenuItem pMi)
+        private MenuItem GetMenuRecursion(string pMenuNo, MenuItem pMi)
         {
             try
             {
@@ -361,7 +361,7 @@ select MenuNo from t_SYS_UserGroupAuthority where UserGroupNo != 'sa' and AuthNo
                     MenuItem miTarget = null;
                     foreach (MenuItem mie in pMi.Items)
                     {
-                        miTarget = GetMenu2(pMenuNo, mie);
+                        miTarget = GetMenuRecursion(pMenuNo, mie);
                         if (miTarget != null)
                         {
                             return miTarget;
@@ -466,9 +466,9 @@ select MenuNo from t_SYS_UserGroupAuthority where UserGroupNo in (
                 Mtd.UserGroupNo = String.Empty;
                 _SetMenuAuthDefault(Mtd.mRootWPF);
                 SaLoginResetMenu();
-                if (myEvent2 != null)
+                if (_formAuthInit != null)
                 {
-                    myEvent2(null);
+                    _formAuthInit(null);
                 }
             }
             catch
@@ -572,9 +572,9 @@ select MenuNo from t_SYS_UserGroupAuthority where UserGroupNo in (
                 {
                     SetAuthorityWPFMenu();
                     SaLoginResetMenu();
-                    if (myEvent3 != null)
+                    if (_formAuthCheck != null)
                     {
-                        myEvent3(null);
+                        _formAuthCheck(null);
                     }
                 }
                 else
