@@ -150,8 +150,8 @@ namespace UserAuthority.BLL
                     else
                     {
                         string[] ary = sLine.Split('|');
-                        sUser = ary[0].ToString();
-                        sPwd = Mtd.Decrypt("PLACEHOLDER_KEY", ary[1].ToString());
+                        sUser = ary[0];
+                        sPwd = Mtd.Decrypt("PLACEHOLDER_KEY", ary[1]);
                     }
                 }
                 catch

@@ -56,8 +56,7 @@ namespace UserAuthority.DAL
         {
             try
             {
-                var q = UserAuthority.Common.Mtd.dtMenu;
-                DataView dv = new DataView(q);
+                DataView dv = new DataView(UserAuthority.Common.Mtd.dtMenu);
                 dv.RowFilter = "IsValid = 1 and Type = 1";
                 dv.Sort = "Sort";
                 return dv.ToTable();
@@ -167,7 +166,7 @@ select MenuNo from t_SYS_UserGroupAuthority where UserGroupNo != 'sa' and AuthNo
                             newMenu.Visibility = System.Windows.Visibility.Collapsed;
                         }
                     }
-                    newMenu.IsEnabled = (dr["IsDefaultEnable"].ToString().Trim() == "1") ? true : false;
+                    newMenu.IsEnabled = dr["IsDefaultEnable"].ToString().Trim() == "1";
                     if (inFatherId == "0")
                     {
                         mRoot.Items.Add(newMenu);
@@ -480,8 +479,7 @@ select MenuNo from t_SYS_UserGroupAuthority where UserGroupNo != 'sa' and AuthNo
                 SaLoginResetMenu();
                 if (FormAuthInit != null)
                 {
-                    string[] s = null;
-                    FormAuthInit(s);
+                    FormAuthInit(null);
                 }
             }
             catch
@@ -580,8 +578,7 @@ select MenuNo from t_SYS_UserGroupAuthority where UserGroupNo != 'sa' and AuthNo
                     //菜单权限设置之后
                     if (FormAuthCheck != null)
                     {
-                        string[] s = null;
-                        FormAuthCheck(s);
+                        FormAuthCheck(null);
                     }
                 }
                 else

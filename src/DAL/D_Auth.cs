@@ -72,12 +72,10 @@ namespace UserAuthority.DAL
                 sqlList.Add(sbSql.ToString());
 
                 //菜单权限赋值****************************************************************
-                DataRow dr;
                 if (UserAuthority.Common.Mtd.dtMenu != null)
                 {
-                    foreach (DataRow item in UserAuthority.Common.Mtd.dtMenu.Rows)
+                    foreach (DataRow dr in UserAuthority.Common.Mtd.dtMenu.Rows)
                     {
-                        dr = item;
                         sbSql.AppendFormat(@"
 insert into [t_SYS_UserGroupAuthority] (
         [UserGroupNo]
@@ -95,9 +93,8 @@ insert into [t_SYS_UserGroupAuthority] (
                 if (UserAuthority.Common.Mtd.dtMenuAuth != null)
                 {
                     sbSql.Clear();
-                    foreach (DataRow item in UserAuthority.Common.Mtd.dtMenuAuth.Rows)
+                    foreach (DataRow dr in UserAuthority.Common.Mtd.dtMenuAuth.Rows)
                     {
-                        dr = item;
                         sbSql.AppendFormat(@"
 insert into [t_SYS_UserGroupAuthority] (
         [UserGroupNo]
@@ -170,7 +167,7 @@ insert into [t_SYS_UserGroupAuthority] (
                 if (retVal)
                 {
                     UserAuthority.Common.Mtd.IsAppStarted = false;
-                    D_Common dcom = new D_Common();
+                    new D_Common();
                 }
                 return retVal;
             }

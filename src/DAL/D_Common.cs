@@ -532,8 +532,7 @@ end
                     sqlList.Add(sb.ToString());
                 }
 
-                DB db2 = new DB();
-                db2.ExecuteSqlTran_1(sqlList);
+                db.ExecuteSqlTran_1(sqlList);
 
 
                 if (Mtd.UseXml)
@@ -1087,8 +1086,7 @@ insert into [t_SYS_UserGroupAuthority] (
                     sqlList.Add(sb.ToString());
                 }
 
-                DB db3 = new DB();
-                db3.ExecuteSqlTran_1(sqlList);
+                db.ExecuteSqlTran_1(sqlList);
 
                 if (string.IsNullOrWhiteSpace(Mtd.UserGroupNo))
                 {
@@ -1461,7 +1459,7 @@ insert into [t_SYS_UserGroupAuthority] (
         /// </summary>
         private void _MultiLanguageGenXml()
         {
-            D_WordBank_XML D_WordBank_XML = new D_WordBank_XML();
+            D_WordBank_XML dwx = new D_WordBank_XML();
 
             string filePath = Mtd.filePathWordBankMenuAuth;
 
@@ -1478,7 +1476,7 @@ insert into [t_SYS_UserGroupAuthority] (
                 dtWordBank.Rows.Add(new object[] { dr["MenuNo"].ToString().Trim(), "id-ID", dr["MenuText"].ToString().Trim() });
             }
 
-            D_WordBank_XML._WriteDtToXmlMultiWordBank(filePath, dtWordBank);
+            dwx._WriteDtToXmlMultiWordBank(filePath, dtWordBank);
         }
 
         /// <summary>
@@ -1490,9 +1488,7 @@ insert into [t_SYS_UserGroupAuthority] (
         {
             try
             {
-                string str = string.Empty;
-                str = Strings.StrConv(pStr, VbStrConv.TraditionalChinese, 0);
-                return str;
+                return Strings.StrConv(pStr, VbStrConv.TraditionalChinese, 0);
             }
             catch
             {
@@ -1506,9 +1502,7 @@ insert into [t_SYS_UserGroupAuthority] (
         {
             try
             {
-                string str = string.Empty;
-                str = Strings.StrConv(pStr, VbStrConv.SimplifiedChinese, 0);
-                return str;
+                return Strings.StrConv(pStr, VbStrConv.SimplifiedChinese, 0);
             }
             catch
             {

@@ -383,10 +383,8 @@ select MenuNo from t_SYS_UserGroupAuthority where UserGroupNo != 'sa' and AuthNo
         {
             try
             {
-                DataTable dtAuth = null;
-
                 D_Auth d_Auth = new D_Auth();
-                dtAuth = d_Auth.GetAuthorityMenu();
+                DataTable dtAuth = d_Auth.GetAuthorityMenu();
 
                 foreach (MenuItem mie in Mtd.mRootWPF.Items)
                 {

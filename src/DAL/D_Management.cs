@@ -68,9 +68,9 @@ namespace UserAuthority.DAL
             {
                 if (Common.Mtd.UseXml)
                 {
-                    var dt = new System.Data.DataView(Common.Mtd.dtAuthority);
-                    dt.Sort = "AuthNo";
-                    return dt.ToTable();
+                    var dv = new System.Data.DataView(Common.Mtd.dtAuthority);
+                    dv.Sort = "AuthNo";
+                    return dv.ToTable();
                 }
 
 

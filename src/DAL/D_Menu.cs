@@ -355,8 +355,7 @@ select t2.* from t_SYS_UserGroupAuthority t1
                         l.Reverse();
                         foreach (int i in l)
                         {
-                            int j = i;
-                            dt.Rows.RemoveAt(j);
+                            dt.Rows.RemoveAt(i);
                         }
                     }
 

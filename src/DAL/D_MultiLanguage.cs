@@ -10,35 +10,31 @@ namespace UserAuthority.DAL
     {
         private DataTable _GetMappingDt()
         {
-            DataTable result = null;
             string strSql = @"
  select * from AMMWS_Language.dbo.t_SYS_FormWordMapping
 ";
             dbHelper.DB db = new dbHelper.DB();
-            result = db.ExecuteDataTable(strSql);
-            return result;
+            return db.ExecuteDataTable(strSql);
         }
 
         private DataTable _GetWordBankDt()
         {
-            DataTable result = null;
             string strSql = @"
  select * from AMMWS_Language.dbo.t_SYS_MultiLanguageWords
 ";
             dbHelper.DB db = new dbHelper.DB();
-            result = db.ExecuteDataTable(strSql);
-            return result;
+            return db.ExecuteDataTable(strSql);
         }
 
         /// <summary>
         /// 保存控件对应的字位表为XML测试文件
         /// </summary>
-        public void SaveXmlFile(string path1, string path2)
+        public void SaveXmlFile(string pMappingFilePath, string pWordBankFilePath)
         {
-            SaveDtToXmlControl(_GetMappingDt(), _GetWordBankDt(), path1, path2);
+            SaveDtToXmlControl(_GetMappingDt(), _GetWordBankDt(), pMappingFilePath, pWordBankFilePath);
         }
 
-        public void SaveDtToXmlControl(DataTable pDtMapping,DataTable pDtWordBank, string path1, string path2)
+        public void SaveDtToXmlControl(DataTable pDtMapping,DataTable pDtWordBank, string pMappingFilePath, string pWordBankFilePath)
         {
             try
             {
@@ -48,12 +44,11 @@ namespace UserAuthority.DAL
                 }
 
                 //Mapping
-                string pathName1 = path1;
-                if (System.IO.File.Exists(pathName1))
+                if (System.IO.File.Exists(pMappingFilePath))
                 {
-                    System.IO.File.Delete(pathName1);
+                    System.IO.File.Delete(pMappingFilePath);
                 }
-                var pathFolder = System.IO.Path.GetDirectoryName(pathName1);
+                var pathFolder = System.IO.Path.GetDirectoryName(pMappingFilePath);
                 if (!System.IO.Directory.Exists(pathFolder))
                 {
                     System.IO.Directory.CreateDirectory(pathFolder);
@@ -91,13 +86,10 @@ namespace UserAuthority.DAL
                         //根据FromName分组
 
                         qMapping2.ToList().ForEach(q1 => { 
-                            string formNameTemp;
-
                             _FormName = q1.First().Field<string>("FormName");
 
-                            formNameTemp = _FormName;
                             System.Xml.XmlNode FormNode = xmlDoc.CreateNode(System.Xml.XmlNodeType.Element, "Form", null);
-                            (FormNode as System.Xml.XmlElement).SetAttribute("Name", formNameTemp);
+                            (FormNode as System.Xml.XmlElement).SetAttribute("Name", _FormName);
 
                             q1.ToList().ForEach(qq => {
                                 System.Xml.XmlNode MappingNode = xmlDoc.CreateNode(System.Xml.XmlNodeType.Element, "Mapping", null);
@@ -110,18 +102,17 @@ namespace UserAuthority.DAL
                         root.AppendChild(weighingTypeNode);
                     });
                     
-                    xmlDoc.Save(pathName1);
+                    xmlDoc.Save(pMappingFilePath);
                 }
 
 
 
                 //WordBank
-                string pathName2 = path2;
-                if (System.IO.File.Exists(pathName2))
+                if (System.IO.File.Exists(pWordBankFilePath))
                 {
-                    System.IO.File.Delete(pathName2);
+                    System.IO.File.Delete(pWordBankFilePath);
                 }
-                pathFolder = System.IO.Path.GetDirectoryName(pathName2);
+                pathFolder = System.IO.Path.GetDirectoryName(pWordBankFilePath);
                 if (!System.IO.Directory.Exists(pathFolder))
                 {
                     System.IO.Directory.CreateDirectory(pathFolder);
@@ -163,7 +154,7 @@ namespace UserAuthority.DAL
                         });
                         root.AppendChild(FormNode);
                     });
-                    xmlDoc.Save(pathName2);
+                    xmlDoc.Save(pWordBankFilePath);
                 }
             }
             catch { throw; }

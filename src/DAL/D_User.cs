@@ -323,9 +323,8 @@ insert into t_SYS_UserGroupAuthority (
                         }
                     }
 
-                    foreach (int n in delRows)
+                    foreach (int i in delRows)
                     {
-                        int i = n;
                         Mtd.dtAuthority.Rows.RemoveAt(i);
                     }
                     _SaveDtToXml(Mtd.xmlFilePathAuthority, Mtd.dtAuthority);
@@ -338,9 +337,8 @@ insert into t_SYS_UserGroupAuthority (
                             delRows.Add(i);
                         }
                     }
-                    foreach (int n in delRows)
+                    foreach (int i in delRows)
                     {
-                        int i = n;
                         Mtd.dtMenuAuth.Rows.RemoveAt(i);
                     }
                     _SaveDtToXml(Mtd.xmlFilePathMenuAuth, Mtd.dtMenuAuth);

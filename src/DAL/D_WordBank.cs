@@ -25,8 +25,7 @@ namespace UserAuthority.DAL
             try
             {
                 StringBuilder sb = new StringBuilder();
-                D_WordBank d_WordBank = new D_WordBank();
-                object o = d_WordBank.CheckLanguageIsExist(string.Empty, "t_SYS_WordBank", "LanguageWordCode");
+                object o = CheckLanguageIsExist(string.Empty, "t_SYS_WordBank", "LanguageWordCode");
                 string Language = Mtd.Language;
                 if (o != null)
                 {
@@ -40,7 +39,7 @@ namespace UserAuthority.DAL
                             case 4: CommandStr = "A.WordCode,A.WordCode+'-'+B.[{0}] AS WordName"; break;
                         }
                         string LanguageDB = ConfigurationManager.AppSettings["LanguageDB"].ToString();
-                        o = d_WordBank.CheckLanguageIsExist(LanguageDB, "t_SYS_MultiLanguageWords", "LanguageCode");
+                        o = CheckLanguageIsExist(LanguageDB, "t_SYS_MultiLanguageWords", "LanguageCode");
                         if (o != null)
                         {
                             sb.Clear();
@@ -52,7 +51,7 @@ namespace UserAuthority.DAL
                         }
                         else
                         {
-                            Language = d_WordBank.GetLanguageCode(LanguageDB, "t_SYS_MultiLanguageWords", Mtd.Language);
+                            Language = GetLanguageCode(LanguageDB, "t_SYS_MultiLanguageWords", Mtd.Language);
                             sb.Clear();
                             sb.Append("select  " + string.Format(CommandStr, Language));
                             sb.Append(" from t_SYS_WordBank A ");
@@ -63,7 +62,7 @@ namespace UserAuthority.DAL
                     }
                     else
                     {
-                        Language = d_WordBank.GetLanguageCode(string.Empty, "t_SYS_WordBank", Mtd.Language);
+                        Language = GetLanguageCode(string.Empty, "t_SYS_WordBank", Mtd.Language);
                         switch (TypeCode)
                         {
                             case 1: sb.AppendFormat("select WordCode from t_SYS_WordBank where WordGroup='{0}' order by SortID", SqlEscape(WordClassCode)); break;
@@ -75,7 +74,7 @@ namespace UserAuthority.DAL
                 }
                 else
                 {
-                    Language = d_WordBank.GetLanguageCode(string.Empty, "t_SYS_WordBank", Mtd.Language);
+                    Language = GetLanguageCode(string.Empty, "t_SYS_WordBank", Mtd.Language);
                     switch (TypeCode)
                     {
                         case 1: sb.AppendFormat("select WordCode from t_SYS_WordBank where WordGroup='{0}' order by SortID", SqlEscape(WordClassCode)); break;

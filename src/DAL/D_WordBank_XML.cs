@@ -125,10 +125,10 @@ namespace UserAuthority.DAL
                         q.ToList()
                         .ForEach(qq =>
                         {
-                            XmlNode LanguageNode = xmlDoc.CreateNode(XmlNodeType.Element, "Mapping", null);
-                            ((XmlElement)LanguageNode).SetAttribute("ControlName", qq.Field<string>("ControlName"));
-                            ((XmlElement)LanguageNode).SetAttribute("WordCode", qq.Field<string>("WordCode"));
-                            FormNode.AppendChild(LanguageNode);
+                            XmlNode MappingNode = xmlDoc.CreateNode(XmlNodeType.Element, "Mapping", null);
+                            ((XmlElement)MappingNode).SetAttribute("ControlName", qq.Field<string>("ControlName"));
+                            ((XmlElement)MappingNode).SetAttribute("WordCode", qq.Field<string>("WordCode"));
+                            FormNode.AppendChild(MappingNode);
                         });
                         root.AppendChild(FormNode);
                     });
@@ -368,7 +368,6 @@ SELECT [FormName]
                     {
                         int tFlag = 0;                                      //第一次读取行的标志位
                         XmlNodeList nodes = xmlDoc.DocumentElement.GetElementsByTagName("Row");
-                        XmlAttribute xmlAttribute;
                         foreach (XmlNode tNode in nodes)
                         {
                             XmlElement eleRow = tNode as XmlElement;
@@ -377,9 +376,8 @@ SELECT [FormName]
                                 //第一次读取，需要向DT中添加列
                                 if (tFlag == 0)
                                 {
-                                    foreach (var tAttribute in eleRow.Attributes)
+                                    foreach (XmlAttribute xmlAttribute in eleRow.Attributes)
                                     {
-                                        xmlAttribute = (XmlAttribute)tAttribute;
                                         if (xmlAttribute.Name == "IsValid")
                                         {
                                             DataColumn tCol = new DataColumn("IsValid");
@@ -396,9 +394,8 @@ SELECT [FormName]
                                 }
 
                                 DataRow tRow = pDt.NewRow();
-                                foreach (var tAttribute in eleRow.Attributes)
+                                foreach (XmlAttribute xmlAttribute in eleRow.Attributes)
                                 {
-                                    xmlAttribute = (XmlAttribute)tAttribute;
                                     tRow[xmlAttribute.Name] = eleRow.GetAttribute(xmlAttribute.Name);
                                 }
                                 pDt.Rows.Add(tRow);

@@ -81,8 +81,7 @@ namespace UserAuthority.FormsStyle2
         private void ChgLang(Control ctl, DataTable dt)
         {
 
-            string strCtlID = string.Empty;
-            strCtlID = ctl.Name;
+            string strCtlID = ctl.Name;
             DataRow[] ctlrows = dt.Select("ControlName='" + strCtlID + "'");
 
             if (ctlrows.Length > 0) ctl.Text = ctlrows[0]["ControlText"].ToString().Replace("\\r\\n", "\r\n");
@@ -91,24 +90,24 @@ namespace UserAuthority.FormsStyle2
             {
                 if (c.GetType() == typeof(Label))
                 {
-                    strCtlID = ((Label)c).Name;
+                    strCtlID = c.Name;
                     ctlrows = dt.Select("ControlName='" + strCtlID + "'");
                     if (ctlrows.Length > 0)
                     {
                         StringBuilder sb = new StringBuilder(ctlrows[0]["ControlText"].ToString());
                         sb.Replace("\\r\\n", "\r\n");
-                        ((Label)c).Text = sb.ToString();
+                        c.Text = sb.ToString();
                     }
                 }
                 else if (c.GetType() == typeof(Button))
                 {
-                    strCtlID = ((Button)c).Name;
+                    strCtlID = c.Name;
                     ctlrows = dt.Select("ControlName='" + strCtlID + "'");
                     if (ctlrows.Length > 0)
                     {
                         StringBuilder sb = new StringBuilder(ctlrows[0]["ControlText"].ToString());
                         sb.Replace("\\r\\n", "\r\n");
-                        ((Button)c).Text = sb.ToString();
+                        c.Text = sb.ToString();
                     }
                 }
                 else if (c.GetType() == typeof(DataGridView))

@@ -480,7 +480,6 @@ namespace UserAuthority.dbHelper
         {
             string connString = "";
             string fileEx = System.IO.Path.GetExtension(ExcelPath);
-            Mtd mtd = new Mtd();
             double clr = fileEx.Equals(".xls", StringComparison.OrdinalIgnoreCase) ? 11 : 12;
             if (clr <= 11)//office 2003及以下版本下读取excel
             {
