@@ -329,8 +329,7 @@ CREATE VIEW IF NOT EXISTS syscolumns AS
                     string limit = TokenText(top.Expression, top.Expression.FirstTokenIndex, top.Expression.LastTokenIndex);
                     for (int i = top.FirstTokenIndex; i <= top.LastTokenIndex; i++) { edits[i] = ""; }
                     int end = q.LastTokenIndex;
-                    string text;
-                    edits[end] = (edits.TryGetValue(end, out text) ? text : q.ScriptTokenStream[end].Text) + " LIMIT " + limit;
+                    edits[end] = TokenText(q, end, end, edits) + " LIMIT " + limit;
                 }
                 base.ExplicitVisit(q);
             }
@@ -354,9 +353,8 @@ CREATE VIEW IF NOT EXISTS syscolumns AS
                 foreach (var s in new[] { b.FirstExpression, b.SecondExpression }.OfType<ScalarSubquery>())
                 {
                     string subquery = TokenText(s, s.FirstTokenIndex, s.LastTokenIndex, edits);
-                    string first, last;
-                    edits[s.FirstTokenIndex] = "single_row((SELECT count(*) FROM " + subquery + "), " + (edits.TryGetValue(s.FirstTokenIndex, out first) ? first : s.ScriptTokenStream[s.FirstTokenIndex].Text);
-                    edits[s.LastTokenIndex] = (edits.TryGetValue(s.LastTokenIndex, out last) ? last : s.ScriptTokenStream[s.LastTokenIndex].Text) + ")";
+                    edits[s.FirstTokenIndex] = "single_row((SELECT count(*) FROM " + subquery + "), " + TokenText(s, s.FirstTokenIndex, s.FirstTokenIndex, edits);
+                    edits[s.LastTokenIndex] = TokenText(s, s.LastTokenIndex, s.LastTokenIndex, edits) + ")";
                 }
             }
 
