@@ -88,29 +88,7 @@ namespace UserAuthority.FormsStyle2
 
             foreach (Control c in ctl.Controls)
             {
-                if (c.GetType() == typeof(Label))
-                {
-                    strCtlID = c.Name;
-                    ctlrows = dt.Select("ControlName='" + strCtlID + "'");
-                    if (ctlrows.Length > 0)
-                    {
-                        StringBuilder sb = new StringBuilder(ctlrows[0]["ControlText"].ToString());
-                        sb.Replace("\\r\\n", "\r\n");
-                        c.Text = sb.ToString();
-                    }
-                }
-                else if (c.GetType() == typeof(Button))
-                {
-                    strCtlID = c.Name;
-                    ctlrows = dt.Select("ControlName='" + strCtlID + "'");
-                    if (ctlrows.Length > 0)
-                    {
-                        StringBuilder sb = new StringBuilder(ctlrows[0]["ControlText"].ToString());
-                        sb.Replace("\\r\\n", "\r\n");
-                        c.Text = sb.ToString();
-                    }
-                }
-                else if (c.GetType() == typeof(DataGridView))
+                if (c.GetType() == typeof(DataGridView))
                 {
                     foreach (DataGridViewColumn Column in ((DataGridView)c).Columns)
                     {
