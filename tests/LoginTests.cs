@@ -1,8 +1,10 @@
 using System.Data;
 using System.Linq;
 using System.Windows.Forms;
+using UserAuthority.BLL;
 using UserAuthority.Common;
 using UserAuthority.FormsStyle2;
+using UserAuthority.Model;
 using Xunit;
 using static UserAuthority.Tests.StandIn;
 
@@ -14,6 +16,7 @@ namespace UserAuthority.Tests
         [Fact]
         public void SeededUserLogsInAndHisNameIsRemembered()
         {
+            new B_User().AddUser(new UserModel { UserName = "unmapped-user", Password = Mtd.md5("a"), IsValid = 1 });
             var frm = new frm_LoginComboBox();
             Assert.Empty(LogIn(frm, "level-1", "1234"));
 
@@ -33,6 +36,7 @@ namespace UserAuthority.Tests
             Assert.Equal("level-1", remembered);
             Assert.False(passwordBoxTicked);
             Assert.Contains("level-2", listed);
+            Assert.Contains("unmapped-user", listed);
             Assert.DoesNotContain("LanteBex", listed);
         }
 

@@ -29,7 +29,7 @@ namespace UserAuthority.DAL
     select distinct t1.UserName from t_sys_user t1
     left join t_SYS_UserGroupMapping t2 
     on t1.UserName=t2.UserName
-    where t2.UserGroupNo != 'sa'
+    where t2.UserGroupNo is null or t2.UserGroupNo != 'sa'
 ");
 
                 return db.ExecuteDataTable(strB.ToString());
