@@ -48,6 +48,8 @@ namespace UserAuthority.Tests
             {
                 DataTable dt = new B_WordBank().GetWords("TestUnit", 4);
                 Assert.Equal(new[] { "G:G-gram", "KG:KG-kilogram" }, dt.Rows.Cast<DataRow>().Select(r => r["WordCode"] + ":" + r["WordName"]).ToArray());
+                // no t_SYS_WordBank column for the language, and (tests/App.config) no Language setting: the default language
+                Assert.Equal(new[] { "G", "KG" }, new B_WordBank().GetWords("TestUnit", 1).Rows.Cast<DataRow>().Select(r => (string)r["WordCode"]).ToArray());
             }
             finally
             {

@@ -183,8 +183,8 @@ namespace UserAuthority.DAL
             if (o != null) Language = Mtd.Language;
             else
             {
-                Language = System.Configuration.ConfigurationManager.AppSettings["Language"].ToString();
-                if (string.IsNullOrWhiteSpace(System.Configuration.ConfigurationManager.AppSettings["Language"].ToString())) Language = "zh-CN";
+                Language = System.Configuration.ConfigurationManager.AppSettings["Language"];
+                if (string.IsNullOrWhiteSpace(System.Configuration.ConfigurationManager.AppSettings["Language"])) Language = "zh-CN";
             }
             return Language;
         }
