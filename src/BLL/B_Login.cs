@@ -19,7 +19,7 @@ namespace UserAuthority.BLL
             bool rtn = false;
             Mtd m = new Mtd();
             //username
-            System.Data.SqlClient.SqlDataReader reader = dlg.GetLoginInfo(sUser);
+            using (System.Data.SqlClient.SqlDataReader reader = dlg.GetLoginInfo(sUser))
             if (reader.Read())
             {
                 //password

@@ -84,12 +84,15 @@ namespace UserAuthority.Common
             byte[] inputByteArray = Encoding.UTF8.GetBytes(str);
             try
             {
-                DESCryptoServiceProvider dCSP = new DESCryptoServiceProvider();
-                MemoryStream mStream = new MemoryStream();
-                CryptoStream cStream = new CryptoStream(mStream, dCSP.CreateEncryptor(key, iv), CryptoStreamMode.Write);
-                cStream.Write(inputByteArray, 0, inputByteArray.Length);
-                cStream.FlushFinalBlock();
-                return Convert.ToBase64String(mStream.ToArray());
+                using (DESCryptoServiceProvider dCSP = new DESCryptoServiceProvider())
+                using (ICryptoTransform transform = dCSP.CreateEncryptor(key, iv))
+                using (MemoryStream mStream = new MemoryStream())
+                using (CryptoStream cStream = new CryptoStream(mStream, transform, CryptoStreamMode.Write))
+                {
+                    cStream.Write(inputByteArray, 0, inputByteArray.Length);
+                    cStream.FlushFinalBlock();
+                    return Convert.ToBase64String(mStream.ToArray());
+                }
             }
             catch
             {
@@ -104,12 +107,15 @@ namespace UserAuthority.Common
                 byte[] key = Encoding.UTF8.GetBytes(Key.Substring(0, 8));
                 byte[] iv = IV;
                 byte[] inputByteArray = Convert.FromBase64String(DecryptStr);
-                DESCryptoServiceProvider dCSP = new DESCryptoServiceProvider();
-                MemoryStream mStream = new MemoryStream();
-                CryptoStream cStream = new CryptoStream(mStream, dCSP.CreateDecryptor(key, iv), CryptoStreamMode.Write);
-                cStream.Write(inputByteArray, 0, inputByteArray.Length);
-                cStream.FlushFinalBlock();
-                return Encoding.UTF8.GetString(mStream.ToArray());
+                using (DESCryptoServiceProvider dCSP = new DESCryptoServiceProvider())
+                using (ICryptoTransform transform = dCSP.CreateDecryptor(key, iv))
+                using (MemoryStream mStream = new MemoryStream())
+                using (CryptoStream cStream = new CryptoStream(mStream, transform, CryptoStreamMode.Write))
+                {
+                    cStream.Write(inputByteArray, 0, inputByteArray.Length);
+                    cStream.FlushFinalBlock();
+                    return Encoding.UTF8.GetString(mStream.ToArray());
+                }
             }
             catch
             {

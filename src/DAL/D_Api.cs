@@ -568,6 +568,7 @@ select MenuNo from t_SYS_UserGroupAuthority where UserGroupNo != 'sa' and AuthNo
                 frm_LoginComboBox frm = new frm_LoginComboBox();
 
                 frm.ShowDialog();
+                frm.Dispose();
 
                 if (frm.DialogResult == System.Windows.Forms.DialogResult.OK)
                 {

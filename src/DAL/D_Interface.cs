@@ -566,6 +566,7 @@ select MenuNo from t_SYS_UserGroupAuthority where UserGroupNo in (
             {
                 UserAuthority.FormsStyle2.frm_LoginComboBox frm_login = new UserAuthority.FormsStyle2.frm_LoginComboBox();
                 frm_login.ShowDialog();
+                frm_login.Dispose();
                 if (frm_login.DialogResult == System.Windows.Forms.DialogResult.OK)
                 {
                     SetAuthorityWPFMenu();

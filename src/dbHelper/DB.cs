@@ -170,6 +170,7 @@ namespace UserAuthority.dbHelper
             }
             catch (SqlException ex)
             {
+                conn.Close();
                 throw ex;
             }
         }
