@@ -96,7 +96,7 @@ namespace UserAuthority.DAL
                 }
                 else
                 {
-                    return db.ExecuteScalar(@"select 'M'+RIGHT('000'+ CAST(CAST(RIGHT(CAST(MAX(MenuNo) AS varchar),3) AS int)+1 AS varchar),3) from t_SYS_Menu").ToString();
+                    return db.ExecuteScalar(@"select 'M'+RIGHT('000'+ CAST(CAST(RIGHT(CAST(ISNULL(MAX(MenuNo),'M000') AS varchar),3) AS int)+1 AS varchar),3) from t_SYS_Menu").ToString();
 
                 }
             }

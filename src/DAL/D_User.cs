@@ -199,18 +199,7 @@ and t1.MenuNo='{1}'
 ", SqlEscape(pUgm.GroupNo));
                     arrSql.Add(strSql.ToString());
 
-                if (Mtd.UseXml)
-                {
-                    Mtd.dtAuthority.Rows.Add(pUgm.GroupNo, pUgm.GroupNameText, 2);
-                    Mtd.dtAuthority.Rows.Add(pUgm.GroupNo, pUgm.GroupNameText, 0);
-                    _SaveDtToXml(Mtd.xmlFilePathAuthority, Mtd.dtAuthority);
-
-                    Mtd.dtMenuAuth.Rows.Add("M034", pUgm.GroupNo, 2);
-                    Mtd.dtMenuAuth.Rows.Add("M035", pUgm.GroupNo, 2);
-                    Mtd.dtMenuAuth.Rows.Add("M034", pUgm.GroupNo, 0);
-                    _SaveDtToXml(Mtd.xmlFilePathMenuAuth, Mtd.dtMenuAuth);
-                }
-                else
+                if (!Mtd.UseXml)
                 {
                     strSql.Clear();
                     strSql.AppendFormat(@"
@@ -267,7 +256,19 @@ insert into t_SYS_UserGroupAuthority (
 ", SqlEscape(Mtd.UserGroupNo), SqlEscape(pUgm.GroupNo));
                 arrSql.Add(strSql.ToString());
 
-                return db.ExecuteSqlTran_1(arrSql);
+                bool rtn = db.ExecuteSqlTran_1(arrSql);
+                if (Mtd.UseXml)
+                {
+                    Mtd.dtAuthority.Rows.Add(pUgm.GroupNo, pUgm.GroupNameText, 2);
+                    Mtd.dtAuthority.Rows.Add(pUgm.GroupNo, pUgm.GroupNameText, 0);
+                    _SaveDtToXml(Mtd.xmlFilePathAuthority, Mtd.dtAuthority);
+
+                    Mtd.dtMenuAuth.Rows.Add("M034", pUgm.GroupNo, 2);
+                    Mtd.dtMenuAuth.Rows.Add("M035", pUgm.GroupNo, 2);
+                    Mtd.dtMenuAuth.Rows.Add("M034", pUgm.GroupNo, 0);
+                    _SaveDtToXml(Mtd.xmlFilePathMenuAuth, Mtd.dtMenuAuth);
+                }
+                return rtn;
             }
             catch
             {
@@ -312,6 +313,18 @@ insert into t_SYS_UserGroupAuthority (
 
 
 
+                if (!Mtd.UseXml)
+                {
+                    strSql.Clear();
+                    strSql.AppendFormat(@"
+-- 窗体权限
+	  delete from t_SYS_MenuAuthority where AuthNo='{0}'
+	  delete from t_SYS_UserAuthority where AuthNo='{0}'
+", SqlEscape(pGroupNo));
+                    arrSql.Add(strSql.ToString());
+                }
+
+                bool rtn = db.ExecuteSqlTran_1(arrSql);
                 if (Mtd.UseXml)
                 {
                     List<int> delRows = new List<int>();
@@ -343,17 +356,7 @@ insert into t_SYS_UserGroupAuthority (
                     }
                     _SaveDtToXml(Mtd.xmlFilePathMenuAuth, Mtd.dtMenuAuth);
                 }
-                else
-                {
-                    strSql.Clear();
-                    strSql.AppendFormat(@"
--- 窗体权限
-	  delete from t_SYS_MenuAuthority where AuthNo='{0}'
-", SqlEscape(pGroupNo));
-                    arrSql.Add(strSql.ToString());
-                }
-
-                return db.ExecuteSqlTran_1(arrSql);
+                return rtn;
             }
             catch
             {
