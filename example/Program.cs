@@ -38,10 +38,22 @@ namespace UserAuthority.Example
             switch (dialog)
             {
                 case "user":
-                    frm = key == null ? new frm_UserAUser() : new frm_UserAUser(GetUserModel(key));
+                    UserModel user = key == null ? null : GetUserModel(key);
+                    if (key != null && user == null)
+                    {
+                        Console.WriteLine("no user named " + key);
+                        return 1;
+                    }
+                    frm = user == null ? new frm_UserAUser() : new frm_UserAUser(user);
                     break;
                 case "group":
-                    frm_UserAGroup group = key == null ? new frm_UserAGroup() : new frm_UserAGroup(GetUserGroupModel(key));
+                    UserGroupModel role = key == null ? null : GetUserGroupModel(key);
+                    if (key != null && role == null)
+                    {
+                        Console.WriteLine("no role numbered " + key);
+                        return 1;
+                    }
+                    frm_UserAGroup group = role == null ? new frm_UserAGroup() : new frm_UserAGroup(role);
                     group.AddComplete += pGroupNo => Console.WriteLine("saved role: " + pGroupNo);
                     frm = group;
                     break;
@@ -62,7 +74,11 @@ namespace UserAuthority.Example
 
         static UserModel GetUserModel(string pUserName)
         {
-            DataRow dr = new B_User().GetUser().Rows.Cast<DataRow>().First(r => r["UserName"].ToString() == pUserName);
+            DataRow dr = new B_User().GetUser().Rows.Cast<DataRow>().FirstOrDefault(r => r["UserName"].ToString() == pUserName);
+            if (dr == null)
+            {
+                return null;
+            }
             UserModel mdl = new UserModel();
             mdl.UserNo = dr["UserNo"].ToString();
             mdl.UserName = dr["UserName"].ToString();
@@ -76,7 +92,11 @@ namespace UserAuthority.Example
 
         static UserGroupModel GetUserGroupModel(string pGroupNo)
         {
-            DataRow dr = new B_User().GetUserGroup().Rows.Cast<DataRow>().First(r => r["UserGroupNo"].ToString() == pGroupNo);
+            DataRow dr = new B_User().GetUserGroup().Rows.Cast<DataRow>().FirstOrDefault(r => r["UserGroupNo"].ToString() == pGroupNo);
+            if (dr == null)
+            {
+                return null;
+            }
             UserGroupModel mdl = new UserGroupModel();
             mdl.GroupNo = dr["UserGroupNo"].ToString();
             mdl.GroupName = dr["UserGroupName"].ToString();
