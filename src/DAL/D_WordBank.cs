@@ -184,7 +184,7 @@ namespace UserAuthority.DAL
             else
             {
                 Language = System.Configuration.ConfigurationManager.AppSettings["Language"];
-                if (string.IsNullOrWhiteSpace(System.Configuration.ConfigurationManager.AppSettings["Language"])) Language = "zh-CN";
+                if (string.IsNullOrWhiteSpace(Language)) Language = "zh-CN";
             }
             return Language;
         }
